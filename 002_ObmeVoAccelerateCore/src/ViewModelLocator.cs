@@ -3,7 +3,7 @@ using GalaSoft.MvvmLight.Views;
 using ObmeVo.Accelerate.Contracts.Services;
 using ObmeVo.Accelerate.Core.Services;
 using ObmeVo.Accelerate.Core.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace ObmeVo.Accelerate.Core
 {

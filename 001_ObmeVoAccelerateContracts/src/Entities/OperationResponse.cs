@@ -23,4 +23,32 @@ namespace ObmeVo.Accelerate.Contracts.Entities
         }
         
     }
+
+    /// <summary>
+    /// Response codes as the service sends them (Constants.ResponseStatus).
+    /// </summary>
+    public enum OperationStatusCode
+    {
+        Error = 0,
+        Success = 1
+    }
+
+    /// <summary>
+    /// Applicant kinds as ApplicantLite.UserType holds them (Constants.UserType).
+    /// </summary>
+    public static class UserType
+    {
+        public const int Applicant = 0;
+        public const int Performer = 1;
+        public const int AppServiceProvider = Applicant;
+    }
+}
+
+namespace ObmeVo.Accelerate.Contracts
+{
+    public enum ServiceResponseStatus
+    {
+        Error = 0,
+        Success = 1
+    }
 }

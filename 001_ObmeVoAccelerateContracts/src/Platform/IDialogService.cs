@@ -31,7 +31,13 @@ namespace ObmeVo.Accelerate.Contracts.Platform
         /// </summary>
         Unknown = 0,
         Cancel,
-        OK
+        OK,
+        Cancelled = Cancel,
+        CANCEL = Cancel,
+        NO = Cancel,
+        Ok = OK,
+        SUCCESS = OK,
+        Retry = OK
     }
 
     public enum DialogMode
@@ -40,6 +46,32 @@ namespace ObmeVo.Accelerate.Contracts.Platform
         ModalMessage,
         Declaration,
         InProgress_Start,
-        InProgress_Dismiss
+        InProgress_Dismiss,
+        OK = Message,
+        Ok = Message,
+        Info = Message,
+        Normal = Message,
+        SNACKBAR = Message,
+        Toast = Message,
+        Information = ModalMessage,
+        Alert = ModalMessage,
+        OkCancelWithQuestion = Declaration,
+        OkCancel = Declaration,
+        Decision = Declaration,
+        Progress = InProgress_Start,
+        OkWithProgress = InProgress_Start,
+        PROGRESS = InProgress_Start,
+        Indeterminate = InProgress_Start,
+        ProgressImage = InProgress_Start,
+        None = InProgress_Dismiss,
+        DisposeProgress = InProgress_Dismiss,
+        HideInfo = InProgress_Dismiss,
+        HIDE_PROGRESS = InProgress_Dismiss,
+        Close = InProgress_Dismiss,
+        ProgressClose = InProgress_Dismiss
+    }
+
+    public interface ILogger
+    {
     }
 }

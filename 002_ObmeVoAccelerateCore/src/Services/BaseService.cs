@@ -32,9 +32,10 @@ namespace ObmeVo.Accelerate.Core.Services
             }
         }
         /// <summary>
-        /// All service endpoints are built by appending a path to this base URL.
+        /// All service endpoints are built by appending a path to this base URL; ACCELERATE_API_URL,
+        /// when set, replaces it.
         /// </summary>
-        protected string _accelerateServiceBaseUrl = "https://accelerate.example/accelerate/api/api";
+        protected string _accelerateServiceBaseUrl = System.Environment.GetEnvironmentVariable("ACCELERATE_API_URL") ?? "https://accelerate.example/accelerate/api/api";
         #endregion
 
         #region Constructors

@@ -26,8 +26,8 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         {
             get
             {
-                // The URL is fixed, so it does not change with any environment or settings value.
-                return string.Format("{0}/Authorization/GetProfilePicture", "https://accelerate-proxy.example/accelerate/api/api");
+                // ACCELERATE_API_URL, when set, points the picture at that service.
+                return string.Format("{0}/Authorization/GetProfilePicture", System.Environment.GetEnvironmentVariable("ACCELERATE_API_URL") ?? "https://accelerate-proxy.example/accelerate/api/api");
             }
         }
 

@@ -40,7 +40,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
 		}
 
 		protected Task<DialogResult> NotifyUserWithMessage(string msg,
-			string title, DialogMode mode = DialogMode.OK)
+			string title = "", DialogMode mode = DialogMode.OK)
 		{
 			// Returns null, not a completed task, when no handler is attached, so awaiting callers
 			// must check for it.

@@ -12,7 +12,6 @@ using ObmeVo.Accelerate.Contracts.Platform;
 using GalaSoft.MvvmLight.Views;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using ObmeVo.Mobile.Client.Utilities.Helpers;
 namespace ObmeVo.Accelerate.Core.ViewModel
 {
     /// <summary>

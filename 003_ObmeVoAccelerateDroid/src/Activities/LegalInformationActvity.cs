@@ -4,7 +4,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using ObmeVo.Accelerate.Core.ViewModel;
 using JimBobBennett.MvvmLight.AppCompat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Views;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 using GalaSoft.MvvmLight;

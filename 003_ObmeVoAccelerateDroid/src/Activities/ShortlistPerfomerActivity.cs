@@ -5,7 +5,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
     using Android.Content.PM;
     using Android.OS;
     using System;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using GalaSoft.MvvmLight.Views;
     using JimBobBennett.MvvmLight.AppCompat;
     using Helpers;

@@ -2,7 +2,7 @@ using Android.App;
 using Android.Content.PM;
 using ObmeVo.Accelerate.Core.ViewModel;
 using ObmeVo.Accelerate.Droid.Platform;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Views;
 using System;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;

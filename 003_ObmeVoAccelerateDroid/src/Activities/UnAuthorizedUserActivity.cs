@@ -2,7 +2,7 @@ using Android.App;
 using Android.Widget;
 using ObmeVo.Accelerate.Core.ViewModel;
 using JimBobBennett.MvvmLight.AppCompat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Views;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 using GalaSoft.MvvmLight;

@@ -10,7 +10,7 @@ using ObmeVo.Accelerate.Contracts.Platform;
 using ObmeVo.Accelerate.Core.ViewModel;
 using ObmeVo.Accelerate.Droid.Adaptors;
 using JimBobBennett.MvvmLight.AppCompat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -15,7 +15,7 @@ using ObmeVo.Accelerate.Droid.Adaptors;
 using ObmeVo.Accelerate.Droid.Fragments;
 using Java.Net;
 using JimBobBennett.MvvmLight.AppCompat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using static Android.Support.V7.Widget.SearchView;
 using SearchView = Android.Support.V7.Widget.SearchView;

@@ -9,7 +9,7 @@ using ObmeVo.Accelerate.Contracts.Entities;
 using ObmeVo.Accelerate.Contracts.Platform;
 using ObmeVo.Accelerate.Core.ViewModel;
 using JimBobBennett.MvvmLight.AppCompat;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using ObmeVo.Accelerate.Droid.Controls;
 using System;
 using Android.Content.PM;

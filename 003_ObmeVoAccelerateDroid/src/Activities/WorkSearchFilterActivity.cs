@@ -13,7 +13,7 @@ using ObmeVo.Accelerate.Droid.Extensions;
 using System.Collections.ObjectModel;
 using ObmeVo.Accelerate.Contracts.Entities;
 using GalaSoft.MvvmLight.Views;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using JimBobBennett.MvvmLight.AppCompat;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 
