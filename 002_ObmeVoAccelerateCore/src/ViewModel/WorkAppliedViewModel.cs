@@ -21,6 +21,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             // result collections are created.
             ResetCriteria();
             ResetResults();
+            Messenger.Default.Register<NotificationMessage<string>>(this, OnNoDataChangedMessageRecieved);
         }
 
         public bool IsDirty { get; set; }
