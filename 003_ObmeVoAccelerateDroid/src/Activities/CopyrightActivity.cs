@@ -4,8 +4,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using ObmeVo.Accelerate.Core.Contracts;
-using ObmeVo.Accelerate.Core.Entities;
 using ObmeVo.Accelerate.Core.ViewModel;
 using ObmeVo.Accelerate.Droid.Adaptors;
 using JimBobBennett.MvvmLight.AppCompat;

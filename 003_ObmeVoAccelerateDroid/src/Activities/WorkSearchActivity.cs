@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Support.Design.Widget;
 using Android.Support.V7.Widget;
 using Android.Views;
-using ObmeVo.Accelerate.Core.Platform;
 using ObmeVo.Accelerate.Core.ViewModel;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 using ObmeVo.Accelerate.Contracts.Entities;

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using ObmeVo.Accelerate.Core.Platform;
 using ObmeVo.Accelerate.Core.ViewModel;
 using ObmeVo.Accelerate.Droid.Adaptors;
 using ObmeVo.Accelerate.Droid.Extensions;

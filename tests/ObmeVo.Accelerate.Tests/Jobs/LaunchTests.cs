@@ -1,0 +1,17 @@
+using Xunit;
+
+namespace ObmeVo.Accelerate.Tests.Jobs
+{
+    public class LaunchTests
+    {
+        [Fact]
+        public void UserWithAccessReachesMainAndOneWithoutReachesNoAccess()
+        {
+            var screen = Phone.Run("asha.rao", "back");
+            Assert.Contains("MainActivity", screen);
+            Assert.DoesNotContain("SplashActivity", screen.Substring(screen.IndexOf("> back")));
+
+            Assert.Contains("UnAuthorizedUserActivity", Phone.Run("ravi.kumar"));
+        }
+    }
+}
