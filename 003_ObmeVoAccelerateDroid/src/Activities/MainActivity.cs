@@ -120,7 +120,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                         break;
 
                     case Resource.Id.marketPlace_Menu:
-                        ListItemClicked(3);
+                        ListItemClicked(7);
                         break;
 
                     case Resource.Id.activityDashboard_Menu:

@@ -102,9 +102,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
                 progressDialog.Indeterminate = true;
                 progressDialog.Show();
-                WorkDetailsViewModel.PostApplyJobCommand.Execute(JobId);
-                // The handler is added after Execute and on every confirmed apply, so handlers
-                // pile up, and a command that finishes synchronously never closes the dialog.
+                // The handler is added on every confirmed apply, so handlers pile up.
                 WorkDetailsViewModel.PostApplyJobCommand.CanExecuteChanged += delegate
                 {
                     if(WorkDetailsViewModel.PostApplyJobCommand.CanExecute(null))
@@ -112,6 +110,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                         progressDialog.Cancel();
                     }
                 };
+                WorkDetailsViewModel.PostApplyJobCommand.Execute(JobId);
             }
         }
 

@@ -68,11 +68,13 @@ namespace Android.Host
         public bool WaitIdle(int timeoutMs = 30000)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            long quietSince = -1;
+            long quietSince = -1, poolWork = -1;
             while (clock.ElapsedMilliseconds < timeoutMs)
             {
                 if (Looper.Main.Stopped) return true;
-                if (!Looper.Main.Quiet || Work.Pending > 0) quietSince = -1;
+                // Work the app queued on the thread pool (continuations, Task.Run) counts as busy too.
+                var pool = ThreadPool.CompletedWorkItemCount + ThreadPool.PendingWorkItemCount;
+                if (!Looper.Main.Quiet || Work.Pending > 0 || pool != poolWork) { quietSince = -1; poolWork = pool; }
                 else if (quietSince < 0) quietSince = clock.ElapsedMilliseconds;
                 else if (clock.ElapsedMilliseconds - quietSince >= QuietMs) return true;
                 Thread.Sleep(5);

@@ -10,9 +10,15 @@ namespace ObmeVo.Accelerate.Tests.Jobs
     /// </summary>
     internal static class Phone
     {
-        public static string Run(string account, params string[] commands)
+        public static string Run(string account, params string[] commands) => RunOn(null, account, commands);
+
+        /// <summary>As Run, on the service at apiUrl (one the test started) when given, so runs can share it.</summary>
+        public static string RunOn(string apiUrl, string account, params string[] commands) => RunIn(null, apiUrl, account, commands);
+
+        /// <summary>As RunOn, in the data folder dataDir when given, so a later start finds what this one left.</summary>
+        public static string RunIn(string dataDir, string apiUrl, string account, params string[] commands)
         {
-            var dataDir = Directory.CreateTempSubdirectory("accelerate-").FullName;
+            dataDir ??= Directory.CreateTempSubdirectory("accelerate-").FullName;
             var script = Path.Combine(dataDir, "script.txt");
             File.WriteAllLines(script, commands);
             var config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
@@ -25,7 +31,10 @@ namespace ObmeVo.Accelerate.Tests.Jobs
                 UseShellExecute = false,
             };
             start.Environment["ACCELERATE_DATA_DIR"] = dataDir;
-            start.Environment.Remove("ACCELERATE_API_URL");
+            if (apiUrl == null)
+                start.Environment.Remove("ACCELERATE_API_URL");
+            else
+                start.Environment["ACCELERATE_API_URL"] = apiUrl;
             if (account == null)
                 start.Environment.Remove("ACCELERATE_USER");
             else
