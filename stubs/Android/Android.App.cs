@@ -114,13 +114,12 @@ namespace Android.App
             OnResume();
             State = Life.Resumed;
             FragmentsTo(Life.Resumed);
+            // The menu is made in the same message as the resume, so no reply the resume asked for comes before it.
             if (!menuCreated)
-                Looper.Main.Post(() =>
-                {
-                    if (menuCreated || State == Life.Destroyed) return;
-                    menuCreated = true;
-                    OnCreateOptionsMenu(ActiveMenu);
-                });
+            {
+                menuCreated = true;
+                OnCreateOptionsMenu(ActiveMenu);
+            }
         }
 
         internal void DoPause()

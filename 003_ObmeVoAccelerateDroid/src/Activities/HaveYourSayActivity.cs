@@ -57,8 +57,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             base.OnCreate(savedInstanceState);
 
-            // The handler is added on every creation and never removed here, while the view model
-            // comes from the shared locator and outlives this activity.
+            // The view model comes from the shared locator and outlives this activity, so OnDestroy
+            // removes the handler again.
             HaveYourSayViewModel.OnNotifyUser += HaveYourSayViewModel_OnNotifyUser;
 
             btnSayIT = FindViewById<Button>(Resource.Id.btnSubmit);
@@ -74,6 +74,12 @@ namespace ObmeVo.Accelerate.Droid.Activities
             imgAverageUnselected.Click += ImgAverageUnselected_Click;
             imgBadUnselected = FindViewById<ImageView>(Resource.Id.ivBad1);
             imgBadUnselected.Click += ImgBadUnselected_Click;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            HaveYourSayViewModel.OnNotifyUser -= HaveYourSayViewModel_OnNotifyUser;
         }
 
         /// <summary>
@@ -94,7 +100,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
                     Android.Support.Design.Widget.Snackbar val =  Android.Support.Design.Widget.Snackbar.Make(FindViewById<View>(Android.Resource.Id.Content), message, Snackbar.LengthLong);
                     val.View.SetBackgroundColor(Android.Graphics.Color.LightGreen);
-                    val.View.FindViewById<TextView>(Resource.Id.MessageTextView).SetTextColor(Android.Graphics.Color.Black);
+                    val.View.FindViewById<TextView>(Resource.Id.snackbar_text).SetTextColor(Android.Graphics.Color.Black);
                     val.Show();
                     break;
 

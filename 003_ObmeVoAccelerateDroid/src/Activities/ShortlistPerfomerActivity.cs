@@ -297,7 +297,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
             progress.SetProgressStyle(ProgressDialogStyle.Spinner);
             progress.Indeterminate = true;
             progress.Show();
-            ShortlistPerformerViewModel.FreezeJobCommand.Execute(JobId);
+            // Attached before Execute, as the other commands here are, so a freeze that completes at once
+            // still closes the dialog.
             ShortlistPerformerViewModel.FreezeJobCommand.CanExecuteChanged +=
                 (s, eve) =>
                 {
@@ -311,6 +312,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                         snack.Show();
                     }
                 };
+            ShortlistPerformerViewModel.FreezeJobCommand.Execute(JobId);
             // The freeze button is hidden right away, without waiting for the freeze to finish.
             Button freezebtn = FindViewById<Button>(Resource.Id.btnFreeze);
             if (freezebtn != null)

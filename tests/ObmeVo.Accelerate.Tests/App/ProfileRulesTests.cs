@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using ObmeVo.Accelerate.Contracts.Entities;
+using ObmeVo.Accelerate.Contracts.Platform;
+using ObmeVo.Accelerate.Contracts.Services;
+using ObmeVo.Accelerate.Core.ViewModel;
+using ObmeVo.Accelerate.Droid.Activities;
+using Xunit;
+
+namespace ObmeVo.Accelerate.Tests.App
+{
+    /// <summary>The rules jobs 10 and 12 rest on: the kept profile, the duplicate check, the feedback request.</summary>
+    public class ProfileRulesTests
+    {
+        /// <summary>A profile service that answers with the codes the test sets and keeps what it is sent.</summary>
+        private sealed class ProfileUserService : IUserService
+        {
+            public UserProfile Profile { get; set; }
+            public int Answer { get; set; } = 1;
+            public List<object> Sent { get; } = new List<object>();
+
+            public Task<UserProfile> GetUserProfile() => Task.FromResult(Profile);
+
+            public Task<OperationResponse> SaveInterestArea(UserProfile userProfile)
+            {
+                Sent.Add(userProfile.UserInterest.ToList());
+                return Task.FromResult(new OperationResponse { ResponseCode = Answer });
+            }
+
+            public Task<OperationResponse> DeleteInterestArea(JobDomainTech jobDomainTech)
+            {
+                Sent.Add(jobDomainTech);
+                return Task.FromResult(new OperationResponse { ResponseCode = Answer });
+            }
+        }
+
+        /// <summary>Keeps the feedback it is sent and answers with the reply the test sets.</summary>
+        private sealed class KeptFeedbackService : IFeedbackService
+        {
+            public OperationResponse Reply { get; set; } = new OperationResponse { ResponseCode = 1 };
+            public List<FeedbackRequest> Sent { get; } = new List<FeedbackRequest>();
+
+            public Task<OperationResponse> SaveFeedback(FeedbackRequest request)
+            {
+                Sent.Add(request);
+                return Reply == null ? Task.FromException<OperationResponse>(new TimeoutException()) : Task.FromResult(Reply);
+            }
+        }
+
+        private static JobDomainTech Skill(string name, string type) => new JobDomainTech { Name = name, Type = type };
+
+        [Fact]
+        public void SaveAndDeleteKeepTheProfileInStepWithTheService()
+        {
+            var react = Skill("Technology|Web|React", "T");
+            var service = new ProfileUserService { Profile = new UserProfile { UserInterest = new List<JobDomainTech> { react } } };
+            var model = new SkillsandInterestViewModel(null, service, null, null, null);
+            var messages = new List<string>();
+            var errors = new List<string>();
+            model.OnViewModelChanged += () => messages.Add(model.Message);
+            model.OnModelValidationError += e => errors.Add(e.Error.FirstOrDefault());
+            model.LoadUserProfileResultsCommand.Execute(null);
+
+            // Nothing new: the rule stops the save before the service.
+            model.SaveInterestCommand.Execute(null);
+            Assert.Equal("Please select at least one skill to save.", errors.Last());
+            Assert.Empty(service.Sent);
+
+            var python = Skill("Technology|Backend|Python", "T");
+            model.InterestList.Add(python);
+            model.SaveInterestCommand.Execute(null);
+            Assert.Equal(new[] { python }, Assert.IsType<List<JobDomainTech>>(Assert.Single(service.Sent)));
+            Assert.Equal("Interest area(s) saved successfully.", messages.Last());
+            Assert.True(model.isSaveSucces);
+            Assert.Equal(new[] { react, python }, model.UserSkillandInterestProfile.UserInterest);
+            Assert.Equal(new[] { react, python }, model.JobSkillList);
+
+            model.DeleteInterestCommand.Execute(react);
+            Assert.Same(react, service.Sent.Last());
+            Assert.Equal("Interest area deleted successfully.", messages.Last());
+            Assert.Equal(new[] { python }, model.UserSkillandInterestProfile.UserInterest);
+            Assert.Equal(new[] { python }, model.JobSkillList);
+
+            // A refused delete keeps the interest on the profile.
+            service.Answer = 0;
+            model.DeleteInterestCommand.Execute(python);
+            Assert.Equal(new[] { python }, model.UserSkillandInterestProfile.UserInterest);
+        }
+
+        [Fact]
+        public void DuplicateIsASavedNameOfTheSameTypeOrTheSamePendingPick()
+        {
+            var activity = new SkillsandInterestActivity();
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(SkillsandInterestActivity).GetField("_userProfile", flags).SetValue(activity,
+                new UserProfile { UserInterest = new List<JobDomainTech> { Skill("Other|Management|Agile Coaching", "O") } });
+            var pending = (List<JobDomainTech>)typeof(SkillsandInterestActivity).GetField("newSkills", flags).GetValue(activity);
+            var exists = typeof(SkillsandInterestActivity).GetMethod("IsInterestAreaAlreadyExists", flags);
+            bool Duplicate(JobDomainTech skill) => (bool)exists.Invoke(activity, new object[] { skill });
+
+            Assert.True(Duplicate(Skill("Other|Management|Agile Coaching", "O")));
+            Assert.False(Duplicate(Skill("Other|Management|Agile Coaching", "T")));
+            // Free text names no catalogue path, so it is not the saved catalogue entry.
+            Assert.False(Duplicate(Skill("Agile Coaching", "O")));
+
+            var picked = Skill("Technology|Backend|Python", "T");
+            pending.Add(picked);
+            Assert.True(Duplicate(picked));
+            Assert.False(Duplicate(Skill("Technology|Backend|Python", "T")));
+        }
+
+        [Fact]
+        public void FeedbackSendsTheRatingAndCommentAndReportsTheOutcome()
+        {
+            var service = new KeptFeedbackService();
+            var model = new HaveYourSayViewModel(null, null, null, service) { FeedbackData = "Clearer filters", RatingID = 3 };
+            var shown = new List<(string, DialogMode)>();
+            model.OnNotifyUser += (message, title, mode) => { shown.Add((message, mode)); return Task.FromResult(DialogResult.SUCCESS); };
+
+            model.SaveFeedbackCommand.Execute(null);
+
+            var sent = Assert.Single(service.Sent);
+            Assert.Equal(("Clearer filters", 3), (sent.Comments, sent.RatingID));
+            Assert.Equal(new[]
+            {
+                ("Submitting Feedback. Please wait...", DialogMode.PROGRESS),
+                ("Thank you, Feedback submitted succesfully.", DialogMode.SNACKBAR),
+                ("", DialogMode.HIDE_PROGRESS),
+            }, shown);
+
+            // A refusal shows the service's own message; a failed call says so.
+            service.Reply = new OperationResponse { ResponseCode = 0, Message = "Feedback is closed." };
+            model.SaveFeedbackCommand.Execute(null);
+            Assert.Equal(("Feedback is closed.", DialogMode.SNACKBAR), shown[4]);
+            service.Reply = null;
+            model.SaveFeedbackCommand.Execute(null);
+            Assert.Equal(("Feedback submission failed.", DialogMode.SNACKBAR), shown[7]);
+            Assert.Equal(("", DialogMode.HIDE_PROGRESS), shown.Last());
+        }
+    }
+}
