@@ -530,6 +530,7 @@ namespace Android.Host
                     break;
             }
             if (!v.Enabled) s.Append(" (disabled)");
+            if (worth && v.IsFocused) s.Append(" (focused)");
             return worth ? s.ToString() : null;
         }
 

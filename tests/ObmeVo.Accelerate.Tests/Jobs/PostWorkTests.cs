@@ -37,7 +37,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
                 "type etTitle Draft", "back", "tap btnPostWork",                                // 26-28
                 "back", "drawer workflow_Menu"));                                               // 29, 30
 
-            foreach (var error in new[] { "etTitle error=\"Please enter title.\"", "etDescription error=\"Please enter description.\"",
+            foreach (var error in new[] { "etTitle error=\"Please enter title.\" (focused)", "etDescription error=\"Please enter description.\"",
                 "etHours error=\"Hours should be greater than 0.\"", "autocompletetv error=\"Please select at least one skill.\"",
                 "tvWorkCat error=\"Please select work category.\"" })
                 Assert.Contains(error, step[2]);
@@ -56,12 +56,12 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Contains("snackbar: \"Please accept to continue.\"", step[21]);
             var posted = System.Text.RegularExpressions.Regex.Match(step[23], "snackbar: \"Its done! Work is sucessfully posted with ID: (\\d+)\"");
             Assert.True(posted.Success, step[23]);
-            foreach (var cleared in new[] { "EditText etTitle\n", "EditText etDescription\n", "EditText etHours\n", "TextView tvWorkCat\n", "TextView tvInitiative\n" })
+            foreach (var cleared in new[] { "EditText etTitle (focused)\n", "EditText etDescription\n", "EditText etHours\n", "TextView tvWorkCat\n", "TextView tvInitiative\n" })
                 Assert.Contains(cleared, step[23]);
             Assert.DoesNotContain("labeltxt", step[23]);
-            Assert.Contains("EditText etTitle\n", step[25]);
+            Assert.Contains("EditText etTitle (focused)\n", step[25]);
             Assert.Contains("EditText etTitle \"Draft\"", step[26]);
-            Assert.Contains("EditText etTitle\n", step[28]);
+            Assert.Matches("EditText etTitle( \\(focused\\))?\n", step[28]);
             Assert.Contains("tvWorkName \"Build a dashboard\"\n      TextView tvSkills \"Payments, Gardening\"", step[30]);
             Assert.Contains("tvOldManDays \"12 Hrs\"", step[30]);
         }

@@ -73,10 +73,10 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Contains("ivAwesome1 image=ratingscore1\n", step[2]);
             Assert.Contains("ivAverage1 image=ratingscore3a", step[2]);
             Assert.Contains("snackbar: \"Thank you, Feedback submitted succesfully.\"", step[4]);
-            Assert.Contains("EditText editComment\n", step[4]);
+            Assert.Matches("EditText editComment( \\(focused\\))?\n", step[4]);
             Assert.Contains("ivAwesome1 image=ratingscore1a", step[6]);
             Assert.Contains("ivAverage1 image=ratingscore3\n", step[6]);
-            Assert.Contains("EditText editComment\n", step[6]);
+            Assert.Matches("EditText editComment( \\(focused\\))?\n", step[6]);
             // A second visit submits once, to the screen on show.
             Assert.Contains("snackbar: \"Thank you, Feedback submitted succesfully.\"", step[10]);
             Assert.DoesNotContain("uncaught exception", string.Join("", step));
