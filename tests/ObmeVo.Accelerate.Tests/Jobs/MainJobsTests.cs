@@ -8,9 +8,6 @@ namespace ObmeVo.Accelerate.Tests.Jobs
     /// <summary>Jobs 2, 13, 14 and 15 through the start: Main, the information screens, offline, crash reports.</summary>
     public class MainJobsTests
     {
-        // What the start printed: [0] after launch, [n] after the n-th command.
-        private static string[] Steps(string printed) => printed.Split("\n> ");
-
         [Fact]
         public void MainGreetsFillsTheDrawerAndReachesEveryScreen()
         {
@@ -23,7 +20,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
                 ("tap btnAllWorks", "WorkSearchActivity"), ("tap btnPostWork", "PostWorkActivity"),
                 ("tap imageviewnotification", "UserNotificationActivity"),
             };
-            var step = Steps(Phone.Run("asha.rao", moves.SelectMany(m => new[] { m.Item1, "back" }).Prepend("menu home").ToArray()));
+            var step = Phone.Steps(Phone.Run("asha.rao", moves.SelectMany(m => new[] { m.Item1, "back" }).Prepend("menu home").ToArray()));
 
             Assert.Contains("text_Welcome \"Welcome, Asha!\"", step[0]);
             Assert.Matches("text_NoOfWorksPosted \"\\d+\"[^$]*text_NoOfWorksInprogress \"\\d+\"[^$]*text_NoOfWorksCompleted \"\\d+\"[^$]*text_NoOfWorksPerWeek \"\\d+\"", step[0]);
@@ -39,7 +36,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             }
 
             // A user who may not create work: no Post Work, no drawer items for it; "PUNE" shows as "Pune".
-            var priya = Steps(Phone.Run("priya.nair", "menu home"))[1];
+            var priya = Phone.Steps(Phone.Run("priya.nair", "menu home"))[1];
             Assert.Contains("userLocation \"Pune\"", priya);
             Assert.DoesNotContain("btnPostWork", priya);
             Assert.DoesNotContain("workflow_Menu", priya);
@@ -49,7 +46,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         [Fact]
         public void HowItWorksMarketPlaceAndLegalInformationShowTheirContent()
         {
-            var step = Steps(Phone.Run("asha.rao",
+            var step = Phone.Steps(Phone.Run("asha.rao",
                 "drawer apppinstructions_Menu", "tap IMGHowItWorks", "tap IMGHowItWorks", "back",
                 "start MarketPlaceActivity", "back",
                 "drawer activityDashboard_Menu", "tap Copyrightscardview", "back", "tap securitypolicycardview", "back", "back"));
@@ -72,7 +69,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         public void OfflineDialogStaysUntilConnectedThenTheScreenGoesOn()
         {
             // On Main: the screens with work lists have a known original behaviour offline.
-            var step = Steps(Phone.Run("asha.rao", "network off", "dialog Retry", "network on", "dialog Retry", "tap btnAllWorks"));
+            var step = Phone.Steps(Phone.Run("asha.rao", "network off", "dialog Retry", "network on", "dialog Retry", "tap btnAllWorks"));
 
             Assert.Contains("dialog: \"No connection\"", step[1]);
             Assert.Contains("dialog: \"No connection\"", step[2]);

@@ -10,6 +10,9 @@ namespace ObmeVo.Accelerate.Tests.Jobs
     /// </summary>
     internal static class Phone
     {
+        /// <summary>What the start printed, cut at its commands: [0] after launch, [n] after the n-th command.</summary>
+        public static string[] Steps(string printed) => printed.Split("\n> ");
+
         public static string Run(string account, params string[] commands) => RunOn(null, account, commands);
 
         /// <summary>As Run, on the service at apiUrl (one the test started) when given, so runs can share it.</summary>

@@ -13,14 +13,11 @@ namespace ObmeVo.Accelerate.Tests.Jobs
     /// <summary>Job 6 through the start: post work; and the rules it rests on.</summary>
     public class PostWorkTests
     {
-        // What the start printed: [0] after launch, [n] after the n-th command.
-        private static string[] Steps(string printed) => printed.Split("\n> ");
-
         // The form and PostJobViewModel both ways: typed values reach the posted work, Reset clears the views.
         [Fact]
         public void PostWorkValidatesTakesSkillsAndPickersConfirmsAndPosts()
         {
-            var step = Steps(Phone.Run("asha.rao",
+            var step = Phone.Steps(Phone.Run("asha.rao",
                 "tap btnPostWork", "tap btnPostWork",                                          // 1, 2
                 "type etTitle Build a dashboard", "type etDescription A reporting dashboard",  // 3, 4
                 "type etHours 0",                                                               // 5

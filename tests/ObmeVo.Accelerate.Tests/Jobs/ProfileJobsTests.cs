@@ -5,13 +5,10 @@ namespace ObmeVo.Accelerate.Tests.Jobs
     /// <summary>Jobs 10 and 12 through the start: skills and interests, have your say.</summary>
     public class ProfileJobsTests
     {
-        // What the start printed: [0] after launch, [n] after the n-th command.
-        private static string[] Steps(string printed) => printed.Split("\n> ");
-
         [Fact]
         public void InterestAreasAreAddedSavedDeletedAndReset()
         {
-            var step = Steps(Phone.Run("asha.rao",
+            var step = Phone.Steps(Phone.Run("asha.rao",
                 "drawer defaultSchedule_Menu",
                 "tap togglebutton",
                 "tap savebutton",
@@ -58,7 +55,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         [Fact]
         public void FeedbackIsSubmittedWithItsRatingAndTheFormResets()
         {
-            var step = Steps(Phone.Run("asha.rao",
+            var step = Phone.Steps(Phone.Run("asha.rao",
                 "drawer haveyoursay_Menu",
                 "tap ivAverage1",
                 "type editComment Clearer filters please",

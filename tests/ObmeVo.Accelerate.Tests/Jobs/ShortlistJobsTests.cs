@@ -8,13 +8,10 @@ namespace ObmeVo.Accelerate.Tests.Jobs
     /// <summary>Jobs 7, 8 and 11 through the start: work created by me, shortlist, notifications.</summary>
     public class ShortlistJobsTests
     {
-        // What the start printed: [0] after launch, [n] after the n-th command.
-        private static string[] Steps(string printed) => printed.Split("\n> ");
-
         [Fact]
         public void WorkCreatedByMeSearchesFiltersAndOpensShortlists()
         {
-            var step = Steps(Phone.Run("asha.rao",
+            var step = Phone.Steps(Phone.Run("asha.rao",
                 "drawer workflow_Menu",
                 "tap tvWorkName 0",
                 "menu home",
@@ -42,7 +39,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         [Fact]
         public void ShortlistApprovesRejectsAndFreezes()
         {
-            var step = Steps(Phone.Run("asha.rao",
+            var step = Phone.Steps(Phone.Run("asha.rao",
                 "drawer workflow_Menu",
                 "tap tvWorkName 0",
                 "tap btnApprove",
@@ -79,17 +76,15 @@ namespace ObmeVo.Accelerate.Tests.Jobs
     [Collection(ApiCollection.Name)]
     public class NotificationJobTests
     {
-        private static string[] Steps(string printed) => printed.Split("\n> ");
-
         [Fact]
         public void ApplicationReachesTheOwnerAndTheDecisionTheApplicant()
         {
             var api = Environment.GetEnvironmentVariable("ACCELERATE_API_URL");
-            var applied = Steps(Phone.RunOn(api, "tom.hughes",
+            var applied = Phone.Steps(Phone.RunOn(api, "tom.hughes",
                 "drawer home_Menu", "tab 1", "search Mobile design", "submit", "tap tvWorkName 0", "tap fab", "dialog ACCEPT"));
             Assert.Contains("It's done!", applied[7]);
 
-            var owner = Steps(Phone.RunOn(api, "asha.rao",
+            var owner = Phone.Steps(Phone.RunOn(api, "asha.rao",
                 "tap imageviewnotification", "tap tvUserNotificationName 0", "check check_applicant 0", "tap btnApprove", "menu home", "back"));
             var listed = int.Parse(Regex.Match(owner[1], @"ListView notification \((\d+) rows").Groups[1].Value);
             Assert.Contains($"ListView notification ({listed - 1} rows)", owner[5]);
@@ -100,7 +95,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Contains("check_applicant \"Tom Hughes\" [x] (disabled)", owner[4]);
             Assert.DoesNotContain("Mobile design system", owner[5]);
 
-            var applicant = Steps(Phone.RunOn(api, "tom.hughes", "tap imageviewnotification", "tap imgCloseUserNotification 0"));
+            var applicant = Phone.Steps(Phone.RunOn(api, "tom.hughes", "tap imageviewnotification", "tap imgCloseUserNotification 0"));
             Assert.Contains("\"Mobile design system : \\nYour Application has been approved by the Asha Rao\"\n    ImageView imgCloseUserNotification", applicant[1]);
             Assert.Contains("snackbar: \"User notification deleted successfully.\"", applicant[2]);
             Assert.DoesNotContain("Mobile design system", applicant[2]);
