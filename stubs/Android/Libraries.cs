@@ -370,8 +370,12 @@ namespace HockeyApp
         private static string appIdentifier;
         internal static string Folder => Path.Combine(AppRes.DataDir, "hockeyapp");
 
-        // Only registers; the pending traces go out on Execute (the app calls it once Main starts).
-        public static void Register(Context context, string appId, CrashManagerListener listener) => Initialize(context, appId, listener);
+        // Registers, then sends the pending traces, as Initialize followed by Execute.
+        public static void Register(Context context, string appId, CrashManagerListener listener)
+        {
+            Initialize(context, appId, listener);
+            Execute(context, listener);
+        }
 
         public static void Initialize(Context context, string appId, CrashManagerListener listener) => appIdentifier = appId;
 

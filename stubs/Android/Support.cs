@@ -395,12 +395,6 @@ namespace Android.Support.V7.Widget
 
         private void RequestFill()
         {
-            // Without a UI thread (the views used on their own) the rows are laid out at once.
-            if (Looper.Main == null)
-            {
-                Fill();
-                return;
-            }
             if (fillPending) return;
             fillPending = true;
             Looper.Main.Post(() =>

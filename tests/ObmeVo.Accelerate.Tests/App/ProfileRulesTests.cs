@@ -2,18 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using ObmeVo.Accelerate.Contracts.Entities;
 using ObmeVo.Accelerate.Contracts.Platform;
 using ObmeVo.Accelerate.Contracts.Services;
 using ObmeVo.Accelerate.Core.ViewModel;
-using ObmeVo.Accelerate.Droid.Activities;
 using Xunit;
 
 namespace ObmeVo.Accelerate.Tests.App
 {
-    /// <summary>The rules jobs 10 and 12 rest on: the kept profile, the duplicate check, the feedback request.</summary>
+    /// <summary>The rules jobs 10 and 12 rest on: the kept profile, the feedback request.</summary>
     public class ProfileRulesTests
     {
         /// <summary>A profile service that answers with the codes the test sets and keeps what it is sent.</summary>
@@ -89,28 +87,6 @@ namespace ObmeVo.Accelerate.Tests.App
             service.Answer = 0;
             model.DeleteInterestCommand.Execute(python);
             Assert.Equal(new[] { python }, model.UserSkillandInterestProfile.UserInterest);
-        }
-
-        [Fact]
-        public void DuplicateIsASavedNameOfTheSameTypeOrTheSamePendingPick()
-        {
-            var activity = new SkillsandInterestActivity();
-            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
-            typeof(SkillsandInterestActivity).GetField("_userProfile", flags).SetValue(activity,
-                new UserProfile { UserInterest = new List<JobDomainTech> { Skill("Other|Management|Agile Coaching", "O") } });
-            var pending = (List<JobDomainTech>)typeof(SkillsandInterestActivity).GetField("newSkills", flags).GetValue(activity);
-            var exists = typeof(SkillsandInterestActivity).GetMethod("IsInterestAreaAlreadyExists", flags);
-            bool Duplicate(JobDomainTech skill) => (bool)exists.Invoke(activity, new object[] { skill });
-
-            Assert.True(Duplicate(Skill("Other|Management|Agile Coaching", "O")));
-            Assert.False(Duplicate(Skill("Other|Management|Agile Coaching", "T")));
-            // Free text names no catalogue path, so it is not the saved catalogue entry.
-            Assert.False(Duplicate(Skill("Agile Coaching", "O")));
-
-            var picked = Skill("Technology|Backend|Python", "T");
-            pending.Add(picked);
-            Assert.True(Duplicate(picked));
-            Assert.False(Duplicate(Skill("Technology|Backend|Python", "T")));
         }
 
         [Fact]

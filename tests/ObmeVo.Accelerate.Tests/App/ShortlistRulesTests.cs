@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.App;
-using Android.Views;
-using Android.Widget;
 using ObmeVo.Accelerate.Contracts.Entities;
 using ObmeVo.Accelerate.Contracts.Services;
 using ObmeVo.Accelerate.Core.ViewModel;
-using ObmeVo.Accelerate.Droid.Adaptors;
 using ObmeVo.Accelerate.Droid.Platform;
 using Xunit;
 
@@ -77,35 +73,10 @@ namespace ObmeVo.Accelerate.Tests.App
         [Fact]
         public void NotificationTextFollowsItsType()
         {
-            Assert.Equal("<b>Work</b> : <br/>Please take a minute and evaluate a@x for the work you created",
-                Utilities.DisplayUserNotification(2, "Work", "Asha Rao", "a@x"));
-            Assert.Equal("<b>Work</b> : <br/>Your Application has been approved by the Asha Rao",
-                Utilities.DisplayUserNotification(3, "Work", "Asha Rao", "a@x"));
+            // Job 11's test shows the other two types.
             Assert.Equal("<b>Work</b> : <br/>Your Application has been rejected by the Asha Rao",
                 Utilities.DisplayUserNotification(4, "Work", "Asha Rao", "a@x"));
             Assert.Equal("<b>Work</b> : <br/>", Utilities.DisplayUserNotification(1, "Work", "Asha Rao", "a@x"));
-        }
-
-        [Fact]
-        public void NotificationRowJoinsMailIdsWithCommasAndAnAmpersand()
-        {
-            var activity = new Activity();
-            string Row(params string[] mailIds)
-            {
-                var holder = new UserNotificationAdapter.UserNotificationViewHolder
-                {
-                    UserNotificationName = new TextView(activity),
-                    imgCloseUserNotification = new ImageView(activity),
-                };
-                var note = new UserNotificationLite { NotificationType = 2, JobList = new List<Job> { new Job { JobTitle = "Work" } }, UserMailIds = mailIds.ToList() };
-                new UserNotificationAdapter(activity, new List<UserNotificationLite> { note }).GetView(0, new View(activity) { Tag = holder }, null);
-                Assert.Equal(ViewStates.Invisible, holder.imgCloseUserNotification.Visibility);
-                return holder.UserNotificationName.Text;
-            }
-
-            Assert.Equal("Work : \nPlease take a minute and evaluate a@x for the work you created", Row("a@x"));
-            Assert.Contains(" evaluate a@x & b@x for", Row("a@x", "b@x"));
-            Assert.Contains(" evaluate a@x, b@x & c@x for", Row("a@x", "b@x", "c@x"));
         }
     }
 }

@@ -8,10 +8,10 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         public void UserWithAccessReachesMainAndOneWithoutReachesNoAccess()
         {
             var screen = Phone.Run("asha.rao", "back");
-            Assert.Contains("MainActivity", screen);
+            Assert.Contains("activity: MainActivity", screen);
             Assert.DoesNotContain("SplashActivity", screen.Substring(screen.IndexOf("> back")));
 
-            Assert.Contains("UnAuthorizedUserActivity", Phone.Run("ravi.kumar"));
+            Assert.Contains("activity: UnAuthorizedUserActivity", Phone.Run("ravi.kumar"));
         }
     }
 }

@@ -23,7 +23,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             var step = Phone.Steps(Phone.Run("asha.rao", moves.SelectMany(m => new[] { m.Item1, "back" }).Prepend("menu home").ToArray()));
 
             Assert.Contains("text_Welcome \"Welcome, Asha!\"", step[0]);
-            Assert.Matches("text_NoOfWorksPosted \"\\d+\"[^$]*text_NoOfWorksInprogress \"\\d+\"[^$]*text_NoOfWorksCompleted \"\\d+\"[^$]*text_NoOfWorksPerWeek \"\\d+\"", step[0]);
+            Assert.Contains("text_NoOfWorksPosted \"34\"\n  TextView text_NoOfWorksInprogress \"5\"\n  TextView text_NoOfWorksCompleted \"4\"\n  TextView text_NoOfWorksPerWeek \"3\"", step[0]);
             Assert.Contains("textviewnotification \"3\"", step[0]);
             Assert.Contains("Button btnPostWork", step[0]);
             Assert.Matches("circleimage image=http://127.0.0.1:\\d+/accelerate/api/api/Authorization/GetProfilePicture \\([1-9]", step[1]);
@@ -79,11 +79,12 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         }
 
         [Fact]
-        public void ACrashIsTracedAndSentWithTheStoredMailOnTheNextStartThatReachesMain()
+        public void ACrashIsTracedAndSentWithTheStoredMailOnTheNextStart()
         {
             var dataDir = Directory.CreateTempSubdirectory("accelerate-").FullName;
             var traces = Path.Combine(dataDir, "hockeyapp");
 
+            Assert.Contains("activity: MainActivity", Phone.RunIn(dataDir, null, "asha.rao"));
             Assert.Contains("activity: UnAuthorizedUserActivity", Phone.RunIn(dataDir, null, null));
             Assert.Single(Directory.GetFiles(traces, "*.stacktrace"));
 

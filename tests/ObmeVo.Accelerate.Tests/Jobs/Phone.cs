@@ -13,6 +13,10 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         /// <summary>What the start printed, cut at its commands: [0] after launch, [n] after the n-th command.</summary>
         public static string[] Steps(string printed) => printed.Split("\n> ");
 
+        /// <summary>The built dll of the project stubs/{project}, in the tests' own configuration.</summary>
+        public static string Built(string project) => Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..",
+            "stubs", project, "bin", new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", project + ".dll"));
+
         public static string Run(string account, params string[] commands) => RunOn(null, account, commands);
 
         /// <summary>As Run, on the service at apiUrl (one the test started) when given, so runs can share it.</summary>
@@ -24,9 +28,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             dataDir ??= Directory.CreateTempSubdirectory("accelerate-").FullName;
             var script = Path.Combine(dataDir, "script.txt");
             File.WriteAllLines(script, commands);
-            var config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-            var host = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "AndroidHost", "bin", config, "net10.0", "AndroidHost.dll"));
-            var start = new ProcessStartInfo("dotnet", $"\"{host}\" --script \"{script}\"")
+            var start = new ProcessStartInfo("dotnet", $"\"{Built("AndroidHost")}\" --script \"{script}\"")
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -6,6 +7,7 @@ using ObmeVo.Accelerate.Contracts.Entities;
 using ObmeVo.Accelerate.Contracts.Platform;
 using ObmeVo.Accelerate.Contracts.Services;
 using ObmeVo.Accelerate.Core.ViewModel;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace ObmeVo.Accelerate.Tests.Jobs
@@ -64,16 +66,25 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         }
 
         [Fact]
-        public void MasterDataComesFromTheServiceOnceThenFromTheSettingsCache()
+        public void MasterDataComesFromTheServiceThenFromTheSettingsCacheForADay()
         {
             var dataDir = Directory.CreateTempSubdirectory("accelerate-").FullName;
             Assert.Contains("itemtext \"Data Analysis\"", Phone.RunIn(dataDir, null, "asha.rao", "tap btnPostWork", "tap tvWorkCat"));
             var settings = Path.Combine(dataDir, "settings.json");
-            File.WriteAllText(settings, File.ReadAllText(settings).Replace("Data Analysis", "Kept Analysis"));
+            var values = JObject.Parse(File.ReadAllText(settings).Replace("Data Analysis", "Kept Analysis"));
+            File.WriteAllText(settings, values.ToString());
 
             var next = Phone.RunIn(dataDir, null, "asha.rao", "tap btnPostWork", "tap tvWorkCat");
             Assert.Contains("itemtext \"Kept Analysis\"", next);
             Assert.DoesNotContain("Data Analysis", next);
+
+            // The skills are kept for a day from when they were stored; once that has passed, all is loaded again.
+            var skills = JObject.Parse((string)values["settings_JobSkills"]);
+            Assert.InRange((DateTime)skills["Expiry"], DateTime.UtcNow.AddHours(23), DateTime.UtcNow.AddHours(24));
+            skills["Expiry"] = DateTime.UtcNow.AddMinutes(-1);
+            values["settings_JobSkills"] = skills.ToString();
+            File.WriteAllText(settings, values.ToString());
+            Assert.Contains("itemtext \"Data Analysis\"", Phone.RunIn(dataDir, null, "asha.rao", "tap btnPostWork", "tap tvWorkCat"));
         }
 
         // A stand-in service whose every answer is a refusal of the post.

@@ -16,6 +16,8 @@ namespace ObmeVo.Accelerate.Tests.Jobs
                 "pick autoCompleteTextView 0",
                 "type autoCompleteTextView Pyth",
                 "pick autoCompleteTextView 0",
+                "type autoCompleteTextView Pyth",
+                "pick autoCompleteTextView 0",
                 "type autoCompleteTextView Mentoring",
                 "tap btnadd",
                 "tap savebutton",
@@ -37,19 +39,20 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Contains("toast: \"Skill:Other|Management|Agile Coaching already selected.So could not be added again!\"", step[5]);
             Assert.Contains("txtFilterText \"Technology|Backend|Python\"", step[6]);
             Assert.Contains("labeltxt \"Python\"", step[7]);
-            Assert.Contains("labeltxt \"Agile Coaching\"\n    ImageButton closebtn\n    TextView labeltxt \"Mentoring\"", step[9]);
-            Assert.Contains("snackbar: \"Interest area(s) saved successfully.\"", step[10]);
-            Assert.Contains("labeltxt \"SQL Server\"", step[12]);
-            Assert.Contains("toast: \"You just deleted SQL Server\"", step[13]);
-            Assert.DoesNotContain("labeltxt \"SQL Server\"", step[13]);
-            Assert.Contains("labeltxt \"Kotlin\"", step[15]);
-            Assert.DoesNotContain("labeltxt \"Kotlin\"", step[16]);
-            Assert.Contains("snackbar: \"Interest area deleted successfully.\"", step[17]);
-            Assert.DoesNotContain("labeltxt \"React\"", step[17]);
-            // Saved and deleted on the service: a new visit shows the same.
-            Assert.Contains("labeltxt \"Python\"", step[19]);
-            Assert.Contains("labeltxt \"Mentoring\"", step[19]);
+            Assert.Contains("toast: \"Skill:Technology|Backend|Python already selected.So could not be added again!\"", step[9]);
+            Assert.Contains("labeltxt \"Agile Coaching\"\n    ImageButton closebtn\n    TextView labeltxt \"Mentoring\"", step[11]);
+            Assert.Contains("snackbar: \"Interest area(s) saved successfully.\"", step[12]);
+            Assert.Contains("labeltxt \"SQL Server\"", step[14]);
+            Assert.Contains("toast: \"You just deleted SQL Server\"", step[15]);
+            Assert.DoesNotContain("labeltxt \"SQL Server\"", step[15]);
+            Assert.Contains("labeltxt \"Kotlin\"", step[17]);
+            Assert.DoesNotContain("labeltxt \"Kotlin\"", step[18]);
+            Assert.Contains("snackbar: \"Interest area deleted successfully.\"", step[19]);
             Assert.DoesNotContain("labeltxt \"React\"", step[19]);
+            // Saved and deleted on the service: a new visit shows the same.
+            Assert.Contains("labeltxt \"Python\"", step[21]);
+            Assert.Contains("labeltxt \"Mentoring\"", step[21]);
+            Assert.DoesNotContain("labeltxt \"React\"", step[21]);
         }
 
         [Fact]

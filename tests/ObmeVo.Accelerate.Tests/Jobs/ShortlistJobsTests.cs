@@ -1,6 +1,4 @@
-using System;
 using System.Text.RegularExpressions;
-using ObmeVo.Accelerate.Tests.Service;
 using Xunit;
 
 namespace ObmeVo.Accelerate.Tests.Jobs
@@ -66,20 +64,23 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Contains("snackbar: \"The work is frozen.\"", step[8]);
             Assert.DoesNotContain("Button btnFreeze", step[8]);
             Assert.DoesNotContain("progress dialog", step[8]);
-            // Up without a change keeps the list where it was; back reloads it from the top.
+            // Back after the changes reloads the list from the top; up without a change keeps it where it was.
+            Assert.Contains("rows 0-4 of 6", step[9]);
             Assert.Contains("rows 1-5 of 6", step[10]);
             Assert.Contains("rows 1-5 of 6", step[12]);
         }
     }
 
     /// <summary>Job 11 needs two users on one service, so it runs on the test's own service.</summary>
-    [Collection(ApiCollection.Name)]
-    public class NotificationJobTests
+    public class NotificationJobTests : IClassFixture<ApiFixture>
     {
+        private readonly string api;
+
+        public NotificationJobTests(ApiFixture service) => api = service.Url;
+
         [Fact]
         public void ApplicationReachesTheOwnerAndTheDecisionTheApplicant()
         {
-            var api = Environment.GetEnvironmentVariable("ACCELERATE_API_URL");
             var applied = Phone.Steps(Phone.RunOn(api, "tom.hughes",
                 "drawer home_Menu", "tab 1", "search Mobile design", "submit", "tap tvWorkName 0", "tap fab", "dialog ACCEPT"));
             Assert.Contains("It's done!", applied[7]);
@@ -91,6 +92,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             // Back on Main, whose menu is built by now, the badge counts what is left.
             Assert.Contains($"textviewnotification \"{listed - 1}\"", owner[6]);
             Assert.Contains("[0]\n    TextView tvUserNotificationName \"Mobile design system : \\nPlease take a minute and evaluate tom.hughes@obmevo.example for the work you created\"", owner[1]);
+            Assert.Contains("\"Xamarin push notifications : \\nPlease take a minute and evaluate tom.hughes@obmevo.example, sanjay.patel@obmevo.example & priya.nair@obmevo.example for", owner[1]);
             Assert.Contains("txtShortlistJobTitle \"128: Mobile design system\"", owner[2]);
             Assert.Contains("check_applicant \"Tom Hughes\" [x] (disabled)", owner[4]);
             Assert.DoesNotContain("Mobile design system", owner[5]);

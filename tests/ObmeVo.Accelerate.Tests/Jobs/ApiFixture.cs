@@ -1,30 +1,25 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading.Tasks;
-using Xunit;
 
-namespace ObmeVo.Accelerate.Tests.Service
+namespace ObmeVo.Accelerate.Tests.Jobs
 {
     /// <summary>
-    /// Starts the built AccelerateApi stand-in (fresh seed data) on a free loopback port and points
-    /// the services at it through ACCELERATE_API_URL; the tests sign in by setting ACCELERATE_USER.
+    /// Starts the built AccelerateApi stand-in (fresh seed data) on a free loopback port, so that
+    /// several starts of the app (Phone.RunOn) can share one service.
     /// </summary>
     public sealed class ApiFixture : IDisposable
     {
         private readonly Process _api;
 
+        /// <summary>The services' base address on the started service.</summary>
+        public string Url { get; }
+
         public ApiFixture()
         {
-            var root = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "ObmeVo.Accelerate.sln"))) root = root.Parent;
-            // The tests run from tests/ObmeVo.Accelerate.Tests/bin/<configuration>/net10.0.
-            var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
-            var dll = Path.Combine(root.FullName, "stubs", "AccelerateApi", "bin", configuration, "net10.0", "AccelerateApi.dll");
-
+            var dll = Phone.Built("AccelerateApi");
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
@@ -35,10 +30,9 @@ namespace ObmeVo.Accelerate.Tests.Service
             start.ArgumentList.Add("--urls");
             start.ArgumentList.Add(url);
             var listening = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var output = new StringBuilder();
             _api = new Process { StartInfo = start, EnableRaisingEvents = true };
             _api.OutputDataReceived += (s, e) => { if (e.Data?.Contains("Now listening on") == true) listening.TrySetResult(true); };
-            _api.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            _api.ErrorDataReceived += (s, e) => { };
             _api.Exited += (s, e) => listening.TrySetResult(false);
             _api.Start();
             _api.BeginOutputReadLine();
@@ -46,9 +40,9 @@ namespace ObmeVo.Accelerate.Tests.Service
             if (!listening.Task.Wait(TimeSpan.FromSeconds(60)) || !listening.Task.Result)
             {
                 Dispose();
-                throw new InvalidOperationException($"{dll} did not start listening on {url}: {output}");
+                throw new InvalidOperationException($"{dll} did not start listening on {url}");
             }
-            Environment.SetEnvironmentVariable("ACCELERATE_API_URL", url + "/accelerate/api/api");
+            Url = url + "/accelerate/api/api";
         }
 
         public void Dispose()
@@ -57,12 +51,5 @@ namespace ObmeVo.Accelerate.Tests.Service
             _api.WaitForExit();
             _api.Dispose();
         }
-    }
-
-    /// <summary>The environment is process-wide, so the service tests run one at a time.</summary>
-    [CollectionDefinition(Name)]
-    public class ApiCollection : ICollectionFixture<ApiFixture>
-    {
-        public const string Name = "AccelerateApi";
     }
 }
