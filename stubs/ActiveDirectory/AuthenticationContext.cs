@@ -14,10 +14,7 @@ namespace Microsoft.IdentityModel.Clients.ActiveDirectory
     {
         public AdalException(string errorCode, string message) : base(message)
         {
-            ErrorCode = errorCode;
         }
-
-        public string ErrorCode { get; }
     }
 
     public class AuthenticationResult
@@ -34,10 +31,7 @@ namespace Microsoft.IdentityModel.Clients.ActiveDirectory
     {
         public AuthenticationContext(string authority)
         {
-            Authority = authority;
         }
-
-        public string Authority { get; }
 
         public Task<AuthenticationResult> AcquireTokenAsync(string resource, string clientId, Uri redirectUri, IPlatformParameters parameters)
         {

@@ -14,7 +14,7 @@ using Android.Widget;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, FirstUser = 1, Ok = -1 }
+    public enum Result { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
@@ -31,8 +31,7 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute
     {
-        public IntentFilterAttribute(string[] actions) { Actions = actions; }
-        public string[] Actions { get; }
+        public IntentFilterAttribute(string[] actions) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -57,7 +56,6 @@ namespace Android.App
         public bool IsFinishing { get; private set; }
         public View CurrentFocus { get; internal set; }
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
-        public MenuInflater MenuInflater => new MenuInflater(this);
         public ComponentName ComponentName => new ComponentName(this, GetType());
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
@@ -168,7 +166,6 @@ namespace Android.App
         }
 
         public Context Context { get; }
-        public bool IsShowing => Overlays.Shown.Contains(this);
         Activity IOverlay.Owner => Context as Activity;
         string IOverlay.Kind => "dialog";
         View IOverlay.Root => Root;
@@ -218,7 +215,7 @@ namespace Android.App
             b.Visibility = ViewStates.Visible;
             b.DefaultClick = (s, e) =>
             {
-                handler?.Invoke(this, new DialogClickEventArgs(which));
+                handler?.Invoke(this, new DialogClickEventArgs());
                 Dismiss();
             };
         }
@@ -259,7 +256,7 @@ namespace Android.App
         }
     }
 
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+    public enum ProgressDialogStyle { Spinner = 0 }
 
     public class ProgressDialog : AlertDialog
     {

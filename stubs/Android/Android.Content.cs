@@ -38,15 +38,11 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
-        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionSearch = "android.intent.action.SEARCH";
         private readonly Dictionary<string, string> extras = new Dictionary<string, string>();
         internal Type Component;
 
-        public Intent(string action) { Action = action; }
         public Intent(Context packageContext, Type type) { Component = type; }
-
-        public string Action { get; set; }
 
         public Intent PutExtra(string name, string value)
         {
@@ -61,7 +57,6 @@ namespace Android.Content
     {
         internal readonly Type Type;
         public ComponentName(Context pkg, Type cls) { Type = cls; }
-        public string ClassName => Type.FullName;
     }
 
     public class ContentValues : Java.Lang.Object
@@ -86,12 +81,10 @@ namespace Android.Content
         public abstract int Update(Android.Net.Uri uri, ContentValues values, string selection, string[] selectionArgs);
     }
 
-    public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
+    public enum DialogButtonType { Positive = -1, Negative = -2 }
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
     }
 }
 
@@ -117,16 +110,15 @@ namespace Android.Content.Res
         internal TypedArray(XmlAttrs attrs, int[] ids) { this.attrs = attrs; this.ids = ids; }
 
         public string GetString(int index) => attrs == null ? null : AppRes.Text(attrs.Any(AppRes.Name(ids[index])));
-        public void Recycle() { }
     }
 }
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
 
     [Flags]
-    public enum ConfigChanges { Orientation = 128, KeyboardHidden = 32, ScreenSize = 1024 }
+    public enum ConfigChanges { Orientation = 128, ScreenSize = 1024 }
 
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum LaunchMode { SingleTop = 1 }
 }

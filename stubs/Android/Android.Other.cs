@@ -15,7 +15,7 @@ namespace Android
     {
         public class Id
         {
-            public const int Content = 16908290, Empty = 16908292, Home = 16908332, List = 16908298,
+            public const int Content = 16908290, Home = 16908332,
                 Message = 16908299, Text1 = 16908308, Title = 16908310, Button1 = 16908313,
                 Button2 = 16908314, Button3 = 16908315;
         }
@@ -45,7 +45,7 @@ namespace Android.OS
 
 namespace Android.Graphics
 {
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    public enum TypefaceStyle { Bold = 1 }
 
     public class Typeface : Java.Lang.Object
     {
@@ -53,11 +53,7 @@ namespace Android.Graphics
 
     public struct Color
     {
-        public Color(int r, int g, int b, int a = 255) { R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a; }
-        public byte A { get; }
-        public byte R { get; }
-        public byte G { get; }
-        public byte B { get; }
+        public Color(int r, int g, int b, int a = 255) { }
 
         public static Color Black => new Color(0, 0, 0);
         public static Color White => new Color(255, 255, 255);
@@ -91,12 +87,6 @@ namespace Android.Graphics.Drawables
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
     }
 
-    public class ColorDrawable : Drawable
-    {
-        public ColorDrawable(Color color) { Color = color; }
-        public Color Color { get; }
-    }
-
     public class LayerDrawable : Drawable
     {
         private readonly Drawable[] layers;
@@ -121,20 +111,10 @@ namespace Android.Text
 
     public class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(IEnumerable<char> text, int start, int before, int after)
-        {
-            Text = text; Start = start; BeforeCount = before; AfterCount = after;
-        }
-
-        public IEnumerable<char> Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
     }
 
     public abstract class SpannedBase : Java.Lang.Object, ISpannable
     {
-        internal SpannedBase() : this("") { }
         internal string Value;
         internal SpannedBase(string value) { Value = value ?? ""; }
         public int Length() => Value.Length;
@@ -191,10 +171,9 @@ namespace Android.Util
 {
     public interface IAttributeSet : Java.Lang.IJavaObject
     {
-        int AttributeCount { get; }
     }
 
-    public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
+    public enum ComplexUnitType { Sp = 2 }
 
     public class DisplayMetrics : Java.Lang.Object
     {
@@ -283,6 +262,5 @@ namespace Android.Speech
 {
     public static class RecognizerIntent
     {
-        public const string ActionRecognizeSpeech = "android.speech.action.RECOGNIZE_SPEECH";
     }
 }

@@ -20,8 +20,7 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0, CenterHorizontal = 1, Left = 3, Right = 5, FillHorizontal = 7, CenterVertical = 16, Top = 48,
-        Bottom = 80, Center = 17, Start = 8388611, End = 8388613
+        Left = 3, FillHorizontal = 7, Center = 17, Start = 8388611
     }
 
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
@@ -37,9 +36,7 @@ namespace Android.Views
         internal ViewGroup ParentGroup;
         internal Func<bool> RootShown;
         internal bool Attached, Focusable, Clickable;
-        internal string XmlName;
         internal EventHandler DefaultClick;
-        internal Drawable Background;
 
         public View(Context context) { Context = context; }
         public View(Context context, IAttributeSet attrs) : this(context) { }
@@ -56,7 +53,6 @@ namespace Android.Views
         public int PaddingLeft { get; private set; }
         public int PaddingTop { get; private set; }
         public int PaddingRight { get; private set; }
-        public int PaddingBottom { get; private set; }
         public int Width => 0;
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
@@ -73,10 +69,10 @@ namespace Android.Views
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
-            PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom;
+            PaddingLeft = left; PaddingTop = top; PaddingRight = right;
         }
 
-        public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+        public void SetBackgroundColor(Color color) { }
 
         // Shown: visible, and so is every parent up to a window that is on the screen.
         public bool IsShown =>
@@ -226,7 +222,7 @@ namespace Android.Views
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1, FillParent = -1, WrapContent = -2;
+            public const int MatchParent = -1, WrapContent = -2;
             internal string Gravity;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }
@@ -295,7 +291,6 @@ namespace Android.Views
             var type = Find(e.Name.LocalName);
             var ctor = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
             var view = (View)(ctor != null ? ctor.Invoke(new object[] { context, attrs }) : Activator.CreateInstance(type, context));
-            view.XmlName = e.Name.LocalName;
             var id = attrs.Android("id");
             if (id != null) view.Id = AppRes.ParseId(id);
             var tag = attrs.Android("tag");
@@ -446,12 +441,10 @@ namespace Android.Views.Animations
         public long Duration { get; set; }
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
 
-        internal void End() => AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
+        internal void End() => AnimationEnd?.Invoke(this, new AnimationEndEventArgs());
 
         public class AnimationEndEventArgs : EventArgs
         {
-            public AnimationEndEventArgs(Animation animation) { Animation = animation; }
-            public Animation Animation { get; }
         }
     }
 
@@ -463,7 +456,7 @@ namespace Android.Views.Animations
 
 namespace Android.Views.InputMethods
 {
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+    public enum HideSoftInputFlags { None = 0 }
 
     public class InputMethodManager : Java.Lang.Object
     {

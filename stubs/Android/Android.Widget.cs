@@ -31,12 +31,6 @@ namespace Android.Widget
             set => SetText(value, BufferType.Normal);
         }
 
-        public Java.Lang.ICharSequence TextFormatted
-        {
-            get => new Java.Lang.String(text);
-            set => SetText(value, BufferType.Normal);
-        }
-
         public string Hint { get; set; }
         public string Error { get; set; }
         public InputTypes InputType { get; set; }
@@ -49,7 +43,7 @@ namespace Android.Widget
         {
             var old = text;
             text = value ?? "";
-            TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, old.Length, text.Length));
+            TextChanged?.Invoke(this, new TextChangedEventArgs());
             OnTextSet();
         }
 
@@ -75,7 +69,6 @@ namespace Android.Widget
 
     public class EditText : TextView
     {
-        public EditText(Context context) : base(context) { Focusable = true; }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { Focusable = true; }
     }
 
@@ -89,7 +82,6 @@ namespace Android.Widget
     {
         private bool isChecked;
 
-        public CompoundButton(Context context) : base(context) { }
         public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
@@ -127,7 +119,6 @@ namespace Android.Widget
 
     public class CheckBox : CompoundButton
     {
-        public CheckBox(Context context) : base(context) { }
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -163,7 +154,6 @@ namespace Android.Widget
 
     public class ProgressBar : View
     {
-        public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public bool Indeterminate { get; set; } = true;
@@ -172,7 +162,6 @@ namespace Android.Widget
 
     public class RatingBar : ProgressBar
     {
-        public RatingBar(Context context) : base(context) { Indeterminate = false; }
         public RatingBar(Context context, IAttributeSet attrs) : base(context, attrs) { Indeterminate = false; }
         public float Rating { get; set; }
     }
@@ -196,13 +185,11 @@ namespace Android.Widget
 
     public class RelativeLayout : ViewGroup
     {
-        public RelativeLayout(Context context) : base(context) { }
         public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ScrollView : FrameLayout
     {
-        public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public void SmoothScrollTo(int x, int y) { }
     }
@@ -284,18 +271,17 @@ namespace Android.Widget
         internal bool PerformItemClick(View view, int position, long id)
         {
             if (ItemClick == null) return false;
-            ItemClick(this, new ItemClickEventArgs(this, view, position, id));
+            ItemClick(this, new ItemClickEventArgs(view, position, id));
             return true;
         }
 
         public class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
+            public ItemClickEventArgs(View view, int position, long id)
             {
-                Parent = parent; View = view; Position = position; Id = id;
+                View = view; Position = position; Id = id;
             }
 
-            public AdapterView Parent { get; }
             public View View { get; }
             public int Position { get; }
             public long Id { get; }
@@ -359,7 +345,6 @@ namespace Android.Widget
         private bool blockCompletion;
         internal readonly ListView DropDown;
 
-        public AutoCompleteTextView(Context context) : base(context) { DropDown = new ListView(context); }
         public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { DropDown = new ListView(context); }
 
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
@@ -400,7 +385,7 @@ namespace Android.Widget
             blockCompletion = true;
             Text = adapter.GetItem(position)?.ToString() ?? "";
             blockCompletion = false;
-            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(DropDown, DropDown.GetChildAt(position), position, adapter.GetItemId(position)));
+            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(DropDown.GetChildAt(position), position, adapter.GetItemId(position)));
             DismissDropDown();
         }
     }
@@ -445,7 +430,6 @@ namespace Android.Widget
         public int Height { get; set; }
         public bool Focusable { get; set; }
         public View ContentView { get; set; }
-        public bool IsShowing => Overlays.Shown.Contains(this);
         Activity IOverlay.Owner => owner;
         string IOverlay.Kind => "popup";
         View IOverlay.Root => ContentView;
@@ -459,7 +443,7 @@ namespace Android.Widget
         public void Dismiss() => Overlays.Hide(this);
     }
 
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Short = 0 }
 
     public class Toast : Java.Lang.Object, IOverlay
     {

@@ -64,7 +64,6 @@ namespace Java.Net
 {
     public static class URLEncoder
     {
-        public static string Encode(string s, string enc) => Uri.EscapeDataString(s);
     }
 }
 

@@ -351,7 +351,6 @@ namespace Refractored.Controls
 {
     public class CircleImageView : ImageView
     {
-        public CircleImageView(Context context) : base(context) { }
         public CircleImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
@@ -421,7 +420,6 @@ namespace Plugin.Connectivity.Abstractions
 {
     public class ConnectivityChangedEventArgs : EventArgs
     {
-        public bool IsConnected { get; set; }
     }
 
     public delegate void ConnectivityChangedEventHandler(object sender, ConnectivityChangedEventArgs e);
@@ -448,7 +446,7 @@ namespace Plugin.Connectivity
         public static readonly DeviceConnectivity Instance = new DeviceConnectivity();
         public bool IsConnected => Device.NetworkConnected;
         public event ConnectivityChangedEventHandler ConnectivityChanged;
-        internal void Changed() => ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = IsConnected });
+        internal void Changed() => ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs());
     }
 }
 
@@ -456,8 +454,7 @@ namespace Microsoft.IdentityModel.Clients.ActiveDirectory
 {
     public class PlatformParameters : IPlatformParameters
     {
-        public PlatformParameters(Activity callerActivity) { CallerActivity = callerActivity; }
-        public Activity CallerActivity { get; }
+        public PlatformParameters(Activity callerActivity) { }
     }
 
     public static class AuthenticationAgentContinuationHelper

@@ -177,7 +177,6 @@ namespace Android.Support.V4.View
         private int current;
         private readonly Dictionary<int, Fragment> pages = new Dictionary<int, Fragment>();
 
-        public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public event EventHandler<PageSelectedEventArgs> PageSelected;
@@ -244,7 +243,6 @@ namespace Android.Support.V4.Widget
     public class DrawerLayout : ViewGroup
     {
         internal bool Open;
-        public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public void OpenDrawer(int gravity) => Open = true;
@@ -317,12 +315,9 @@ namespace Android.Support.V7.Widget
         internal bool HomeShown;
         internal string NavigationIcon;
 
-        public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public string Title { get; set; }
-        public IMenu Menu => MenuItems;
-
         internal Android.Views.Menu MenuItems => menu = menu ?? new Android.Views.Menu { Context = Context, ActionViewSet = ActionViewSet };
 
         private void ActionViewSet(Android.Views.MenuItem item)
@@ -348,7 +343,6 @@ namespace Android.Support.V7.Widget
 
     public class CardView : FrameLayout
     {
-        public CardView(Context context) : base(context) { }
         public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -366,7 +360,6 @@ namespace Android.Support.V7.Widget
         private bool fillPending;
         internal int First;
 
-        public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public Adapter GetAdapter() => adapter;
@@ -548,7 +541,7 @@ namespace Android.Support.V7.Widget
         private void Search(string query)
         {
             if (info == null) return;
-            Context.StartActivity(new Intent(Context, info.SearchActivity) { Action = Intent.ActionSearch }.PutExtra(SearchManager.Query, query));
+            Context.StartActivity(new Intent(Context, info.SearchActivity).PutExtra(SearchManager.Query, query));
         }
 
         public class SuggestionClickEventArgs : EventArgs
@@ -585,7 +578,6 @@ namespace Android.Support.Design.Widget
         internal readonly List<Tab> Tabs = new List<Tab>();
         private ViewPager pager;
 
-        public TabLayout(Context context) : base(context) { }
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public int SelectedTabPosition { get; private set; }
@@ -628,7 +620,7 @@ namespace Android.Support.Design.Widget
     // One at a time on the screen until dismissed or replaced; its view holds the message (snackbar_text).
     public sealed class Snackbar : Java.Lang.Object, IOverlay
     {
-        public const int LengthIndefinite = -2, LengthShort = -1, LengthLong = 0;
+        public const int LengthLong = 0;
         private readonly LinearLayout layout;
         private readonly Activity owner;
 
@@ -647,7 +639,6 @@ namespace Android.Support.Design.Widget
 
         public static Snackbar Make(Android.Views.View view, string text, int duration) => new Snackbar(view, text);
         public void Show() => Overlays.Show(this);
-        public void Dismiss() => Overlays.Hide(this);
     }
 
     // A drawer's navigation: the header layout (app:headerLayout) above the menu (app:menu).
@@ -674,12 +665,11 @@ namespace Android.Support.Design.Widget
             AddView(view);
         }
 
-        internal void Select(IMenuItem item) => NavigationItemSelected?.Invoke(this, new NavigationItemSelectedEventArgs(false, item));
+        internal void Select(IMenuItem item) => NavigationItemSelected?.Invoke(this, new NavigationItemSelectedEventArgs(item));
 
         public class NavigationItemSelectedEventArgs : EventArgs
         {
-            public NavigationItemSelectedEventArgs(bool handled, IMenuItem menuItem) { Handled = handled; MenuItem = menuItem; }
-            public bool Handled { get; set; }
+            public NavigationItemSelectedEventArgs(IMenuItem menuItem) { MenuItem = menuItem; }
             public IMenuItem MenuItem { get; }
         }
     }

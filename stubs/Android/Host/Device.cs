@@ -35,12 +35,10 @@ namespace Android.Host
         public static bool NetworkConnected => network;
 
         public int QuietMs { get; set; } = 150;
-        public Assembly App => AppRes.App;
         public Exception Crash => Looper.Main?.Crash;
         public bool Exited => ActivityStack.Exited;
         public bool IsRunning => Looper.Main != null && !Looper.Main.Stopped && !Exited;
         public Activity CurrentActivity => OnUi(() => ActivityStack.Top);
-        public IReadOnlyList<Activity> BackStack => OnUi(() => ActivityStack.Stack.ToList());
 
         internal static void Log(string line)
         {
@@ -56,14 +54,13 @@ namespace Android.Host
             var launcher = AppRes.App.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("No MainLauncher activity in " + AppRes.App.GetName().Name);
             Looper.Main = new Looper();
-            Looper.Main.Post(() => ActivityStack.Launch(new Intent(null, launcher) { Action = Intent.ActionMain }));
+            Looper.Main.Post(() => ActivityStack.Launch(new Intent(null, launcher)));
         }
 
         // Ends the app's UI thread; nothing more runs on it.
         public void Stop() => Looper.Main?.Quit();
 
         public T OnUi<T>(Func<T> f) => Looper.Main.Invoke(f);
-        public void OnUi(Action action) => Looper.Main.Invoke(() => { action(); return 0; });
 
         public bool WaitIdle(int timeoutMs = 30000)
         {
@@ -89,8 +86,6 @@ namespace Android.Host
             network = connected;
             Looper.Main?.Post(() => Plugin.Connectivity.DeviceConnectivity.Instance.Changed());
         }
-
-        public View Find(string id, int row = -1) => OnUi(() => FindView(id, row));
 
         public string Execute(string commandLine)
         {

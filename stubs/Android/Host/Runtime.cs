@@ -330,8 +330,6 @@ namespace Android.Host
             (string)element.Attributes().FirstOrDefault(a => a.Name.LocalName == name && a.Name.NamespaceName != AndroidNs);
 
         public string Any(string name) => App(name) ?? Android(name);
-
-        public int AttributeCount => element.Attributes().Count();
     }
 
     // What shows above the activities: dialogs, popups, snackbars and toasts; one snackbar and one toast at a time.
