@@ -157,9 +157,24 @@ namespace Android.Views
     public class ViewGroup : View, IViewParent
     {
         internal readonly List<View> Children = new List<View>();
+        private bool fillPending;
 
         public ViewGroup(Context context) : base(context) { }
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+        // Lists lay out their rows (Fill) on the next UI message, once however often it is asked for before then.
+        internal void RequestFill()
+        {
+            if (fillPending) return;
+            fillPending = true;
+            Looper.Main.Post(() =>
+            {
+                fillPending = false;
+                Fill();
+            });
+        }
+
+        internal virtual void Fill() { }
 
         public int ChildCount => Children.Count;
         public View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;

@@ -293,7 +293,6 @@ namespace Android.Widget
     public class ListView : AdapterView
     {
         private IListAdapter adapter;
-        private bool fillPending;
 
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -311,18 +310,7 @@ namespace Android.Widget
             }
         }
 
-        private void RequestFill()
-        {
-            if (fillPending) return;
-            fillPending = true;
-            Looper.Main.Post(() =>
-            {
-                fillPending = false;
-                Fill();
-            });
-        }
-
-        internal void Fill()
+        internal override void Fill()
         {
             var count = adapter?.Count ?? 0;
             for (var i = 0; i < count; i++)

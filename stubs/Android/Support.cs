@@ -357,7 +357,6 @@ namespace Android.Support.V7.Widget
         private readonly List<OnScrollListener> listeners = new List<OnScrollListener>();
         private List<ViewHolder> shown = new List<ViewHolder>();
         private readonly List<ViewHolder> pool = new List<ViewHolder>();
-        private bool fillPending;
         internal int First;
 
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -386,20 +385,9 @@ namespace Android.Support.V7.Widget
         public void AddOnScrollListener(OnScrollListener listener) => listeners.Add(listener);
         public void ClearOnScrollListeners() => listeners.Clear();
 
-        private void RequestFill()
-        {
-            if (fillPending) return;
-            fillPending = true;
-            Looper.Main.Post(() =>
-            {
-                fillPending = false;
-                Fill();
-            });
-        }
-
         internal int ItemCount => adapter?.ItemCount ?? 0;
 
-        internal void Fill()
+        internal override void Fill()
         {
             if (adapter == null || layout == null) return;
             var oldFirst = shown.Count == 0 ? -1 : First;
