@@ -22,7 +22,13 @@ namespace AndroidHost
                     Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "ObmeVo.Accelerate"));
             }
             Directory.CreateDirectory(Environment.GetEnvironmentVariable("ACCELERATE_DATA_DIR"));
-            var service = StartService();
+            Process service = null;
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ACCELERATE_API_URL")))
+            {
+                service = StartService(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "AccelerateApi", "bin",
+                    new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "AccelerateApi.dll")), out var url);
+                Environment.SetEnvironmentVariable("ACCELERATE_API_URL", url);
+            }
             try
             {
                 return Run(script == null ? Console.In : new StreamReader(script));
@@ -60,18 +66,14 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Starts stubs/AccelerateApi on a free loopback port and points the app at it.
+        /// Starts the built stubs/AccelerateApi (dll) on a free loopback port; url is the services' base address there.
         /// </summary>
-        private static Process StartService()
+        public static Process StartService(string dll, out string url)
         {
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ACCELERATE_API_URL")))
-                return null;
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var dll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "AccelerateApi", "bin",
-                new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "AccelerateApi.dll"));
             var process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:{port}")
             {
                 RedirectStandardOutput = true,
@@ -85,7 +87,7 @@ namespace AndroidHost
             process.BeginErrorReadLine();
             if (!listening.Task.Wait(TimeSpan.FromSeconds(60)))
                 throw new InvalidOperationException("The back-end stand-in did not start: " + dll);
-            Environment.SetEnvironmentVariable("ACCELERATE_API_URL", $"http://127.0.0.1:{port}/accelerate/api/api");
+            url = $"http://127.0.0.1:{port}/accelerate/api/api";
             return process;
         }
     }
