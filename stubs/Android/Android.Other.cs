@@ -1,6 +1,7 @@
 // Stand-in for the smaller Mono.Android namespaces the app uses: Android.Resource (framework ids),
 // Android.OS, Android.Graphics(.Drawables), Android.Text(.Style), Android.Util, Android.Net, Android.Database,
-// Android.Provider and Android.Speech. A drawable is its resource name; colours are parsed from the values.
+// Android.Provider and Android.Speech. A drawable is its resource name; a colour, as nothing is drawn, is
+// only checked to be one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -51,22 +52,19 @@ namespace Android.Graphics
     {
     }
 
+    // Nothing is drawn, so a colour carries no value; ParseColor still refuses what is not a hex colour.
     public struct Color
     {
-        public Color(int r, int g, int b, int a = 255) { }
-
-        public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(255, 255, 255);
-        public static Color Orange => new Color(255, 165, 0);
-        public static Color Yellow => new Color(255, 255, 0);
-        public static Color LightGreen => new Color(144, 238, 144);
+        public static Color Black => default;
+        public static Color White => default;
+        public static Color Orange => default;
+        public static Color Yellow => default;
+        public static Color LightGreen => default;
 
         public static Color ParseColor(string s)
         {
-            var hex = s.TrimStart('#');
-            if (hex.Length == 3 || hex.Length == 4) hex = string.Concat(hex.Select(c => new string(c, 2)));
-            var v = uint.Parse(hex, NumberStyles.HexNumber);
-            return new Color((int)(v >> 16) & 255, (int)(v >> 8) & 255, (int)v & 255, hex.Length == 8 ? (int)(v >> 24) : 255);
+            uint.Parse(s.TrimStart('#'), NumberStyles.HexNumber);
+            return default;
         }
     }
 
