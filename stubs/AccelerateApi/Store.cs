@@ -34,7 +34,8 @@ namespace AccelerateApi
     public class Store
     {
         const int Approved = 31, Rejected = 32, Applied = 33;
-        const int EvaluateApplicant = 2, ApplicantApproved = 3, ApplicantRejected = 4;
+        const int EvaluateApplicant = (int)NotificationType.EvaluateJobSeekerNoAction, ApplicantApproved = (int)NotificationType.JobAcceptedByPoster,
+            ApplicantRejected = (int)NotificationType.JobRejectedByPoster;
         static readonly string[] Statuses = { "Open", "InProgress", "Completed" };
         static readonly (string Key, decimal Max)[] HourBands = { ("1-8", 8), ("9-24", 24), ("25-40", 40), ("41-80", 80), ("80+", decimal.MaxValue) };
         static readonly StringComparer IC = StringComparer.OrdinalIgnoreCase;
@@ -289,7 +290,7 @@ namespace AccelerateApi
                         applicant.Status = a.Status;
                         applicant.JobSeekerId = who.SeekerId;
                         applicant.Skills = who.UserSkillSet;
-                        applicant.UserType = 0;
+                        applicant.UserType = UserType.Applicant;
                         detail.Applicants.Add(applicant);
                     }
                     else if (a.Status == Approved)
@@ -297,7 +298,7 @@ namespace AccelerateApi
                         var performer = Copy<PerformerLite>(who, typeof(User));
                         performer.JobSeekerId = who.SeekerId;
                         performer.Skills = who.UserSkillSet;
-                        performer.UserType = 1;
+                        performer.UserType = UserType.Performer;
                         detail.Performers.Add(performer);
                     }
                 }
@@ -341,11 +342,10 @@ namespace AccelerateApi
                 {
                     app.Status = pick.Status;
                     Notify(app.EmailId, app.Status == Approved ? ApplicantApproved : ApplicantRejected, job, app.EmailId);
-                    foreach (var (_, note) in _notes.Where(n => Same(n.To, job.OwnerEmail) && n.Note.NotificationType == EvaluateApplicant && n.Note.JobList[0].JobId == job.JobId).ToList())
-                    {
-                        note.UserMailIds.Remove(note.UserMailIds.FirstOrDefault(m => Same(m, app.EmailId)));
-                        if (note.UserMailIds.Count == 0) _notes.RemoveAll(n => n.Note == note);
-                    }
+                    var note = EvaluationNote(job);
+                    if (note == null) continue;
+                    note.UserMailIds.Remove(note.UserMailIds.FirstOrDefault(m => Same(m, app.EmailId)));
+                    if (note.UserMailIds.Count == 0) _notes.RemoveAll(n => n.Note == note);
                 }
                 return Answer(true, "Applicant status updated.");
             }
@@ -363,10 +363,13 @@ namespace AccelerateApi
             }
         }
 
-        // The owner's evaluation notice for a piece of work names every applicant awaiting a decision.
+        // The owner's evaluation notice for a piece of work (one at most) names every applicant awaiting a decision.
+        UserNotificationLite EvaluationNote(SeedJob job) =>
+            _notes.FirstOrDefault(n => Same(n.To, job.OwnerEmail) && n.Note.NotificationType == EvaluateApplicant && n.Note.JobList[0].JobId == job.JobId).Note;
+
         void AskToEvaluate(SeedJob job, string applicant)
         {
-            var note = _notes.FirstOrDefault(n => Same(n.To, job.OwnerEmail) && n.Note.NotificationType == EvaluateApplicant && n.Note.JobList[0].JobId == job.JobId).Note;
+            var note = EvaluationNote(job);
             if (note == null) Notify(job.OwnerEmail, EvaluateApplicant, job, applicant);
             else note.UserMailIds.Add(applicant);
         }
