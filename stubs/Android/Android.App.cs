@@ -323,7 +323,7 @@ namespace Android.Host
 
         public static void Launch(Intent intent)
         {
-            var type = intent.Component ?? Top?.GetType();
+            var type = intent.Component;
             var attr = type.GetCustomAttribute<ActivityAttribute>();
             var top = Top;
             if (top != null && top.GetType() == type && attr?.LaunchMode == LaunchMode.SingleTop && !top.IsFinishing)

@@ -74,7 +74,7 @@ namespace Android.Support.V4.App
             if (f.View != null) container?.AddView(f.View);
             f.OnActivityCreated(null);
             f.State = Activity.Life.Created;
-            Move(f, host.State == Activity.Life.Created ? Activity.Life.Created : host.State);
+            Move(f, host.State);
         }
 
         internal void Replace(int containerId, Fragment f)
@@ -229,7 +229,7 @@ namespace Android.Support.V4.View
         public static IMenuItem SetActionView(IMenuItem item, int resId)
         {
             var menuItem = (Android.Views.MenuItem)item;
-            menuItem.ActionView = LayoutInflater.From(AppCompatViews.Context(menuItem)).Inflate(resId, null);
+            menuItem.ActionView = LayoutInflater.From(menuItem.Context).Inflate(resId, null);
             return item;
         }
 
@@ -303,11 +303,6 @@ namespace Android.Support.V7.App
 
 namespace Android.Support.V7.Widget
 {
-    internal static class AppCompatViews
-    {
-        public static Context Context(Android.Views.MenuItem item) => item.Context;
-    }
-
     // Holds the options menu; each item's action view is one of its children, shown while the item is.
     public class Toolbar : ViewGroup
     {
