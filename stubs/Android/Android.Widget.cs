@@ -41,7 +41,6 @@ namespace Android.Widget
 
         public void SetText(string value, BufferType type)
         {
-            var old = text;
             text = value ?? "";
             TextChanged?.Invoke(this, new TextChangedEventArgs());
             OnTextSet();
