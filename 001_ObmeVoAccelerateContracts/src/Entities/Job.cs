@@ -39,9 +39,7 @@ namespace ObmeVo.Accelerate.Contracts.Entities
         [DataMember]
         public decimal? PlannedHours
         {
-            get { return _plannedHours.HasValue ? (int)_plannedHours.Value : (decimal?)null; }
-            // Set compares against the untruncated stored value, so changing 7.2 to 7.8 still
-            // raises a notification even though both read back as 7.
+            get { return _plannedHours; }
             set { Set(() => PlannedHours, ref _plannedHours, value); }
         }
 

@@ -30,7 +30,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
                 "tap tvWorkCat", "pick tvWorkCat 1",                                            // 13, 14
                 "tap btnInitiativeDatePicker", "pick tvInitiative 0",                               // 15, 16
                 "tap btnPostWork",                                                              // 17
-                "type etHours 12", "type etHours abc",                                          // 18, 19
+                "type etHours 7.5", "type etHours abc",                                         // 18, 19
                 "tap btnPostWork", "dialog CANCEL", "tap btnPostWork", "dialog ACCEPT",         // 20-23
                 "type etTitle Draft", "tap btnReset",                                           // 24, 25
                 "type etTitle Draft", "back", "tap btnPostWork",                                // 26-28
@@ -62,7 +62,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Contains("EditText etTitle \"Draft\"", step[26]);
             Assert.Matches("EditText etTitle( \\(focused\\))?\n", step[28]);
             Assert.Contains("tvWorkName \"Build a dashboard\"\n      TextView tvSkills \"Payments, Gardening\"", step[30]);
-            Assert.Contains("tvOldManDays \"12 Hrs\"", step[30]);
+            Assert.Contains("tvOldManDays \"7.5 Hrs\"", step[30]);
         }
 
         [Fact]
