@@ -75,11 +75,15 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 IsLoadingJobDetails = true;
                 jobDetails = await _jobService.GetJobDetails(jobId);
             }
+            catch (Exception)
+            {
+                // A failed fetch is reported below, as null details.
+            }
             finally
             {
                 IsLoadingJobDetails = false;
                 // Raised inside finally, so subscribers are always told the call ended; on a
-                // failed fetch they receive null, and the exception still propagates afterwards.
+                // failed fetch they receive null.
                 OnJobDetailsFetchCompletion?.Invoke(jobDetails);
             }
         }
@@ -109,11 +113,14 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 IsApplyingForJob = true;
                 response = await _jobService.ApplyForJob(jobId);
             }
+            catch (Exception)
+            {
+                // A failed apply is reported below, as a null response.
+            }
             finally
             {
                 IsApplyingForJob = false;
-                // As with details loading, a failed apply delivers a null response before the
-                // exception propagates.
+                // As with details loading, a failed apply delivers a null response.
                 OnApplyForJobComplete?.Invoke(response);
             }
         }

@@ -63,7 +63,8 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         public void DetailsApplyOnceAndNotTwiceAndNoApplyOnSite()
         {
             var screen = Phone.Run("asha.rao", "drawer home_Menu", "tap tvWorkName 1", "tap fab", "dialog CANCEL", "tap fab", "dialog ACCEPT",
-                "back", "tap tvWorkName 1", "tap fab", "dialog ACCEPT");
+                "back", "tap tvWorkName 1", "tap fab", "dialog ACCEPT",
+                "start WorkDetailsActivity", "tap fab", "dialog ACCEPT");
 
             var details = After(screen, "tap tvWorkName 1");
             Assert.Contains("TextView tvid \"108\"", details);
@@ -78,6 +79,10 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.DoesNotContain("Fab fab", done);
             Assert.Contains("activity: WorkSearchActivity", After(screen, "back"));
             Assert.Contains("snackbar: \"Error. Work acceptance Failed.\"", After(screen, "dialog ACCEPT", 2));
+            // Work the service cannot find: loading and applying fail without an uncaught exception; the apply says so.
+            Assert.Contains("activity: WorkDetailsActivity", After(screen, "start WorkDetailsActivity"));
+            Assert.Contains("snackbar: \"Error. Work acceptance Failed.\"", After(screen, "dialog ACCEPT", 3));
+            Assert.DoesNotContain("uncaught exception", screen);
 
             var onSite = After(Phone.Run("priya.nair", "drawer home_Menu", "tap tvWorkName 0"), "tap tvWorkName 0");
             Assert.Contains("TextView tvtitle", onSite);
