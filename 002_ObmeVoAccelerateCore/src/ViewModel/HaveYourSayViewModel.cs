@@ -109,7 +109,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 base.Reset();
                 // After the base reset clears validation state, this lets the view re-evaluate
                 // whether submitting is allowed.
-                saveFeedbackCommand.RaiseCanExecuteChanged();
+                SaveFeedbackCommand.RaiseCanExecuteChanged();
                 Message = string.Empty;
             }
         }

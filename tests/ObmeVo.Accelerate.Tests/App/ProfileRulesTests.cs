@@ -96,6 +96,8 @@ namespace ObmeVo.Accelerate.Tests.App
             var model = new HaveYourSayViewModel(null, null, null, service) { FeedbackData = "Clearer filters", RatingID = 3 };
             var shown = new List<(string, DialogMode)>();
             model.OnNotifyUser += (message, title, mode) => { shown.Add((message, mode)); return Task.FromResult(DialogResult.SUCCESS); };
+            // A reset before the submit command was first asked for clears the form too.
+            model.Reset();
 
             model.SaveFeedbackCommand.Execute(null);
 
