@@ -319,6 +319,11 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                     }
                 }
             }
+            catch (Exception)
+            {
+                // A failed search keeps the list as it was; the view shows it once the command
+                // can run again.
+            }
             finally
             {
                 // The marker is removed from its recorded index. This assumes nothing was inserted

@@ -64,6 +64,10 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 IsLoadingJobStatistics = true;
                 jobStatistics = await _jobService.GetJobstatistics();
             }
+            catch (Exception)
+            {
+                // A failed request is reported below, as null statistics.
+            }
             finally
             {
                 IsLoadingJobStatistics = false;

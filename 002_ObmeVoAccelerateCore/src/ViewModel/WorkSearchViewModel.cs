@@ -95,6 +95,10 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 // UserJobStatistics.
                 _userJobStatistics = await _jobService.GetUserStatistics();             
             }
+            catch (Exception)
+            {
+                // A failed request keeps the statistics loaded before.
+            }
             finally
             {
                 // Always clears the flag, even if the call throws, so the command can run again.
@@ -171,6 +175,11 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                         _bestFitSearchFilters.AddRange(response.Filters);
                     }
                 }
+            }
+            catch (Exception)
+            {
+                // A failed search keeps the list as it was; the view shows it once the command
+                // can run again.
             }
             finally
             {

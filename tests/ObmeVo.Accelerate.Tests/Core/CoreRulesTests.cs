@@ -1,6 +1,13 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using ObmeVo.Accelerate.Contracts.Entities;
+using ObmeVo.Accelerate.Contracts.Services;
 using ObmeVo.Accelerate.Core.ViewModel;
 using Xunit;
 
@@ -32,6 +39,54 @@ namespace ObmeVo.Accelerate.Tests.Core
 
             criteria.WorkListType = "AllWorks";
             Assert.False(new SearchCriteriaRequest(criteria, true, false) { SearchFilters = filters }.GetSearchRequest().WorksAsPerformer);
+        }
+
+        /// <summary>A job service whose every call fails, as when the back end cannot be reached.</summary>
+        public class FailingService : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) =>
+                typeof(Task).GetMethods().Single(m => m.Name == nameof(Task.FromException) && m.IsGenericMethod)
+                    .MakeGenericMethod(method.ReturnType.GetGenericArguments()[0]).Invoke(null, new object[] { new HttpRequestException("Connection refused") });
+        }
+
+        /// <summary>The UI thread's context as far as an async void command goes: what it is handed to throw is kept.</summary>
+        private sealed class UiContext : SynchronizationContext
+        {
+            public List<Exception> Uncaught { get; } = new List<Exception>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                try { d(state); } catch (Exception e) { Uncaught.Add(e); }
+            }
+        }
+
+        [Fact]
+        public void AFailedServiceCallEndsTheLoadCommandsWithoutAnUncaughtException()
+        {
+            var before = SynchronizationContext.Current;
+            var context = new UiContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                var service = DispatchProxy.Create<IJobService, FailingService>();
+                var market = new MarketPlaceViewModel(null, null, null, service);
+                var told = new List<JobStatistics>();
+                market.OnMarketJobStatisticsCompletion += statistics => told.Add(statistics);
+                market.LoadUserJobStatisticsCommand.Execute(null);
+                Assert.Null(Assert.Single(told));
+
+                var search = new WorkSearchViewModel(null, null, null, service);
+                search.LoadUserJobStatisticsCommand.Execute(null);
+                search.LoadBestFitSearchResultsCommand.Execute(search.BestFitSearchCriteria);
+                search.LoadAllWorkSearchResultsCommand.Execute(search.AllWorksSearchCriteria);
+                Assert.True(search.LoadBestFitSearchResultsCommand.CanExecute(null));
+                Assert.Empty(search.BestFitSearchResults);
+                Assert.Empty(context.Uncaught);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(before);
+            }
         }
     }
 }
