@@ -237,9 +237,9 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         #region MasterData
         public RelayCommand LoadMasterDataCommand
         {
-            // LoadMasterData is moved onto a worker thread, so the collection changes happen off
-            // the caller's thread. CanExecute reads a field that raises no change notice.
-            get => _loadMasterDataCommand ?? (_loadMasterDataCommand = new RelayCommand(async () => { await Task.Run(async () => await LoadMasterData()); }, () => !_masterDataLoadingInProgress));
+            // LoadMasterData runs on the caller's (UI) thread, so the bound collections change
+            // there. CanExecute reads a field that raises no change notice.
+            get => _loadMasterDataCommand ?? (_loadMasterDataCommand = new RelayCommand(async () => { await LoadMasterData(); }, () => !_masterDataLoadingInProgress));
         }
         private async Task LoadMasterData()
         {

@@ -234,7 +234,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         private bool masterDataLoadingInProgress;
         public RelayCommand LoadMasterDataCommand
             =>
-                loadMasterDataCommand ?? (loadMasterDataCommand = new RelayCommand(async () => await Task.Run(async () => await LoadMasterData()),
+                loadMasterDataCommand ?? (loadMasterDataCommand = new RelayCommand(async () => await LoadMasterData(),
                         () => !masterDataLoadingInProgress));
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
@@ -49,6 +51,17 @@ namespace ObmeVo.Accelerate.Tests.Core
                     .MakeGenericMethod(method.ReturnType.GetGenericArguments()[0]).Invoke(null, new object[] { new HttpRequestException("Connection refused") });
         }
 
+        /// <summary>A job service that answers the master data at once.</summary>
+        public class MasterDataService : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) => Task.FromResult(new MasterData
+            {
+                Categories = new List<JobCategory> { new JobCategory { JobCategoryName = "Testing" }, new JobCategory { JobCategoryName = "Design" } },
+                Initiatives = new List<JobInitiative> { new JobInitiative { JobInitiativeName = "Innovation Lab" } },
+                Skills = new List<JobDomainTech> { new JobDomainTech { Name = "Technology|Mobile|Xamarin", Type = "T" }, new JobDomainTech { Name = "Gardening", Type = "O" } },
+            });
+        }
+
         /// <summary>The UI thread's context as far as an async void command goes: what it is handed to throw is kept.</summary>
         private sealed class UiContext : SynchronizationContext
         {
@@ -86,6 +99,30 @@ namespace ObmeVo.Accelerate.Tests.Core
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(before);
+            }
+        }
+
+        [Fact]
+        public void MasterDataFillsTheBoundListsOnTheCallersThread()
+        {
+            Environment.SetEnvironmentVariable("ACCELERATE_DATA_DIR", Directory.CreateTempSubdirectory("accelerate-").FullName);
+            var service = DispatchProxy.Create<IJobService, MasterDataService>();
+            var post = new PostJobViewModel(service, null, null, null);
+            var skills = new SkillsandInterestViewModel(service, null, null, null, null);
+            var threads = new List<int>();
+            NotifyCollectionChangedEventHandler changed = (sender, e) => { lock (threads) threads.Add(Environment.CurrentManagedThreadId); };
+            foreach (INotifyCollectionChanged list in new object[] { post.SkillList, post.WorkCategoryList, post.InitiativeList, skills.SkillList })
+                list.CollectionChanged += changed;
+
+            post.LoadMasterDataCommand.Execute(null);
+            skills.LoadMasterDataCommand.Execute(null);
+
+            Assert.Equal(2, post.WorkCategoryList.Count);
+            Assert.Equal(2, skills.SkillList.Count);
+            lock (threads)
+            {
+                Assert.NotEmpty(threads);
+                Assert.All(threads, thread => Assert.Equal(Environment.CurrentManagedThreadId, thread));
             }
         }
     }
