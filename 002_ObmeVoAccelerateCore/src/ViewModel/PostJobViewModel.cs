@@ -277,6 +277,10 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 // strings. The cache is written only after all three lists are filled.
                 Settings.JobSkills = _skillList;
             }
+            catch (Exception)
+            {
+                NotifyUserWithMessage("Work categories and skills load failed.", "");
+            }
             finally
             {
                 _masterDataLoadingInProgress = false;

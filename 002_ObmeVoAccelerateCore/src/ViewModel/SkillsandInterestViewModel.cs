@@ -265,6 +265,11 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 // Stores the fetched catalogue so later loads skip the service call.
                 Settings.JobSkills = skillList;
             }
+            catch (Exception)
+            {
+                Message = "Skills load failed.";
+                NotifyView();
+            }
             finally
             {
                 masterDataLoadingInProgress = false;
@@ -321,6 +326,11 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 {
                     _userSkillandInterestProfile = userSkillProfile;                   
                 }
+            }
+            catch (Exception)
+            {
+                Message = "Interest area(s) load failed.";
+                NotifyView();
             }
             finally
             {

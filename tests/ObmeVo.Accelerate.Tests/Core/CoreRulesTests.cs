@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using ObmeVo.Accelerate.Contracts.Entities;
+using ObmeVo.Accelerate.Contracts.Platform;
 using ObmeVo.Accelerate.Contracts.Services;
 using ObmeVo.Accelerate.Core.ViewModel;
 using Xunit;
@@ -103,9 +104,30 @@ namespace ObmeVo.Accelerate.Tests.Core
         }
 
         [Fact]
-        public void MasterDataFillsTheBoundListsOnTheCallersThread()
+        public void MasterDataFillsTheBoundListsOnTheCallersThreadAndAFailedLoadIsReported()
         {
             Environment.SetEnvironmentVariable("ACCELERATE_DATA_DIR", Directory.CreateTempSubdirectory("accelerate-").FullName);
+            var before = SynchronizationContext.Current;
+            var context = new UiContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                var failing = new PostJobViewModel(DispatchProxy.Create<IJobService, FailingService>(), null, null, null);
+                var notices = new List<string>();
+                failing.OnNotifyUser += (message, title, mode) => { notices.Add(message); return Task.FromResult(DialogResult.OK); };
+                failing.LoadMasterDataCommand.Execute(null);
+                var failingSkills = new SkillsandInterestViewModel(DispatchProxy.Create<IJobService, FailingService>(), DispatchProxy.Create<IUserService, FailingService>(), null, null, null);
+                failingSkills.OnViewModelChanged += () => notices.Add(failingSkills.Message);
+                failingSkills.LoadMasterDataCommand.Execute(null);
+                failingSkills.LoadUserProfileResultsCommand.Execute(null);
+                Assert.Equal(new[] { "Work categories and skills load failed.", "Skills load failed.", "Interest area(s) load failed." }, notices);
+                Assert.Empty(context.Uncaught);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(before);
+            }
+
             var service = DispatchProxy.Create<IJobService, MasterDataService>();
             var post = new PostJobViewModel(service, null, null, null);
             var skills = new SkillsandInterestViewModel(service, null, null, null, null);
