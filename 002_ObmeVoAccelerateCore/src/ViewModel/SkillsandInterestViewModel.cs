@@ -252,6 +252,8 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             {
                 masterDataLoadingInProgress = true;
 
+                // The view model outlives the screen: a list filled on an earlier visit is kept.
+                if (skillList.Count > 0) return;
                 // A non-empty cached catalogue is used as-is and the service is not called; an
                 // empty or null cache falls through to a fresh fetch.
                 var jobSkills = Settings.JobSkills;

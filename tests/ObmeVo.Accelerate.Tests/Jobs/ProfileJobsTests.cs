@@ -29,7 +29,8 @@ namespace ObmeVo.Accelerate.Tests.Jobs
                 "tap btnreset",
                 "tap closebtn 0",
                 "menu home",
-                "drawer defaultSchedule_Menu"));
+                "drawer defaultSchedule_Menu",
+                "type autoCompleteTextView Pyth"));
 
             Assert.Contains("techfilterlbl \"Technologies\"\n  CloseableItemList filter_technologyList\n    TextView labeltxt \"React\"", step[1]);
             Assert.Contains("otherfilterlbl \"Others\"\n  CloseableItemList filter_othersList\n    TextView labeltxt \"Agile Coaching\"", step[1]);
@@ -53,6 +54,7 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Contains("labeltxt \"Python\"", step[21]);
             Assert.Contains("labeltxt \"Mentoring\"", step[21]);
             Assert.DoesNotContain("labeltxt \"React\"", step[21]);
+            Assert.Contains("ListView (1 rows)\n        [0]\n          TextView txtFilterText \"Technology|Backend|Python\"\n  ImageButton btnadd", step[22]);
         }
 
         [Fact]
