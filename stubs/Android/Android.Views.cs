@@ -53,7 +53,10 @@ namespace Android.Views
         public int PaddingLeft { get; private set; }
         public int PaddingTop { get; private set; }
         public int PaddingRight { get; private set; }
-        public int Width => 0;
+        public int PaddingBottom { get; private set; }
+        public int Left { get; private set; }
+        public int Top { get; private set; }
+        public int Width { get; private set; }
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
         public IBinder WindowToken => Attached ? Binder.Token : null;
@@ -69,7 +72,7 @@ namespace Android.Views
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
-            PaddingLeft = left; PaddingTop = top; PaddingRight = right;
+            PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom;
         }
 
         public void SetBackgroundColor(Color color) { }
@@ -118,7 +121,12 @@ namespace Android.Views
             MeasuredHeight = measuredHeight;
         }
 
-        public void Layout(int l, int t, int r, int b) => OnLayout(false, l, t, r, b);
+        // Nothing calls Measure or Layout during a run; Layout keeps the place it is given.
+        public void Layout(int l, int t, int r, int b)
+        {
+            Left = l; Top = t; Width = r - l;
+            OnLayout(false, l, t, r, b);
+        }
         protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
         protected virtual void OnAttachedToWindow() { }
 

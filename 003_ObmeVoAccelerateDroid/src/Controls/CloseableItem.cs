@@ -52,7 +52,6 @@ namespace ObmeVo.Accelerate.Droid.Controls
             for (int i = 0; i < childCount; i++)
             {
                 var child = GetChildAt(i);
-                var isLastChild = i == childCount - 1;
                 var availableWidth = parentWidth;
 
                 // Gone children take no space and do not affect row breaks.
@@ -84,19 +83,18 @@ namespace ObmeVo.Accelerate.Droid.Controls
                     width += childFullWidth;
                     rowHeight = Math.Max(rowHeight, child.MeasuredHeight + childLayout.TopMargin + childLayout.BottomMargin);
                 }
-
-                if (isLastChild)
-                {
-                    maxRowWidth = Math.Max(maxRowWidth, width);
-                    height += rowHeight;
-                }
             }
 
-            // Padding is added only after the widest row is known.
+            // The last row is closed after the loop, so a Gone last child does not drop it.
+            maxRowWidth = Math.Max(maxRowWidth, width);
+            height += rowHeight;
+
+            // Padding is added only after the widest row and the rows' height are known.
             maxRowWidth += PaddingLeft + PaddingRight;
+            height += PaddingTop + PaddingBottom;
 
             // An Exactly spec is reported as given. Otherwise the content size is reported.
-            SetMeasuredDimension(widthMode == MeasureSpecMode.Exactly ? parentWidth : maxRowWidth,
+            SetMeasuredDimension(widthMode == MeasureSpecMode.Exactly ? MeasureSpec.GetSize(widthMSpec) : maxRowWidth,
                 heightMode == MeasureSpecMode.Exactly ? parentHeight : height);
         }
 
@@ -144,8 +142,9 @@ namespace ObmeVo.Accelerate.Droid.Controls
         }
 
         /// <summary>
-        /// Groups visible children into rows again using the full Width, then stacks the rows from
-        /// the top padding. Each row is as tall as its tallest child, margins included.
+        /// Groups visible children into rows again using the Width inside the padding, as measure
+        /// does, then stacks the rows from the top padding, each starting at the left padding. Each
+        /// row is as tall as its tallest child, margins included.
         /// </summary>
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
@@ -153,7 +152,7 @@ namespace ObmeVo.Accelerate.Droid.Controls
             var rowCount = new List<List<View>>();
             var rowHieghtList = new List<int>();
 
-            var width = Width;
+            var width = Width - PaddingLeft - PaddingRight;
 
             int rowWidth = 0, rowHeight = 0;
 
@@ -169,7 +168,7 @@ namespace ObmeVo.Accelerate.Droid.Controls
                 var childFullWidth = child.MeasuredWidth + lp.LeftMargin + lp.RightMargin;
                 var childFullHeight = child.MeasuredHeight + lp.BottomMargin + lp.TopMargin;
 
-                // If the first child alone is wider than Width, an empty row of height 0 is
+                // If the first child alone is wider than width, an empty row of height 0 is
                 // recorded before it.
                 if (rowWidth + childFullWidth > width)
                 {
@@ -201,7 +200,7 @@ namespace ObmeVo.Accelerate.Droid.Controls
                 viewRows = rowCount[i];
 
                 int viewRowSize = viewRows.Count;
-                int viewLeft = 0;
+                int viewLeft = PaddingLeft;
 
                 for (int j = 0; j < viewRowSize; j++)
                 {

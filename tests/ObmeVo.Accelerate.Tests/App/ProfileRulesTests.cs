@@ -6,12 +6,15 @@ using System.Threading.Tasks;
 using ObmeVo.Accelerate.Contracts.Entities;
 using ObmeVo.Accelerate.Contracts.Platform;
 using ObmeVo.Accelerate.Contracts.Services;
+using Android.Content;
+using Android.Views;
 using ObmeVo.Accelerate.Core.ViewModel;
+using ObmeVo.Accelerate.Droid.Controls;
 using Xunit;
 
 namespace ObmeVo.Accelerate.Tests.App
 {
-    /// <summary>The rules jobs 10 and 12 rest on: the kept profile, the feedback request.</summary>
+    /// <summary>The rules jobs 10 and 12 rest on: the kept profile, the skill chips' rows, the feedback request.</summary>
     public class ProfileRulesTests
     {
         /// <summary>A profile service that answers with the codes the test sets and keeps what it is sent.</summary>
@@ -47,6 +50,13 @@ namespace ObmeVo.Accelerate.Tests.App
                 Sent.Add(request);
                 return Reply == null ? Task.FromException<OperationResponse>(new TimeoutException()) : Task.FromResult(Reply);
             }
+        }
+
+        /// <summary>A skill chip of a fixed size, 110 by 40.</summary>
+        private sealed class Chip : View
+        {
+            public Chip() : base(new ContextWrapper()) { }
+            protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(110, 40);
         }
 
         private static JobDomainTech Skill(string name, string type) => new JobDomainTech { Name = name, Type = type };
@@ -118,6 +128,22 @@ namespace ObmeVo.Accelerate.Tests.App
             model.SaveFeedbackCommand.Execute(null);
             Assert.Equal(("Feedback submission failed.", DialogMode.SNACKBAR), shown[7]);
             Assert.Equal(("", DialogMode.HIDE_PROGRESS), shown.Last());
+        }
+
+        [Fact]
+        public void ChipListMeasuresAndPlacesItsRowsInsideThePadding()
+        {
+            // 330 across with padding 10 each side leaves 310: two chips a row, and the last chip is gone.
+            var list = new CloseableItemList(new ContextWrapper());
+            list.SetPadding(10, 20, 10, 30);
+            var chips = new[] { new Chip(), new Chip(), new Chip(), new Chip(), new Chip { Visibility = ViewStates.Gone } };
+            foreach (var chip in chips) list.AddView(chip);
+
+            list.Measure(View.MeasureSpec.MakeMeasureSpec(330, MeasureSpecMode.Exactly), View.MeasureSpec.MakeMeasureSpec(1000, MeasureSpecMode.AtMost));
+            Assert.Equal((330, 20 + 40 + 40 + 30), (list.MeasuredWidth, list.MeasuredHeight));
+
+            list.Layout(0, 0, list.MeasuredWidth, list.MeasuredHeight);
+            Assert.Equal(new[] { (10, 20), (120, 20), (10, 60), (120, 60) }, chips.Take(4).Select(c => (c.Left, c.Top)));
         }
     }
 }
