@@ -20,8 +20,6 @@ namespace ObmeVo.Accelerate.Droid.Controls
     /// </summary>
     public class CloseableItemList : ViewGroup
     {
-        private Animation _discardAnimation;
-
         public CloseableItemList(Context context)
             : this(context, null)
         {
@@ -104,20 +102,19 @@ namespace ObmeVo.Accelerate.Droid.Controls
         /// </summary>
         public void RemoveFromViewWithAnimation<TState>(CloseableItem itemToRemove, TState state, Action<TState> onAnimationEnd)
         {
+            // Each removal loads its own animation, so the end of one removal's animation never
+            // removes another item or runs its callback.
+            var discardAnimation = AnimationUtils.LoadAnimation(Context, Resource.Animation.flyawaytobottom);
             // Declared before it is assigned so the handler can unsubscribe itself.
             EventHandler<Animation.AnimationEndEventArgs> listenerForCallbackForDeleteAnimationEnd = null;
             listenerForCallbackForDeleteAnimationEnd = delegate
             {
                 onAnimationEnd(state);
                 RemoveView(itemToRemove);
-                // The one animation instance is reused by every removal, so a handler left
-                // attached would fire again for later items.
-                _discardAnimation.AnimationEnd -= listenerForCallbackForDeleteAnimationEnd;
+                discardAnimation.AnimationEnd -= listenerForCallbackForDeleteAnimationEnd;
             };
-            // Loaded on the first removal and kept.
-            _discardAnimation = _discardAnimation ?? AnimationUtils.LoadAnimation(Context, Resource.Animation.flyawaytobottom);
-            _discardAnimation.AnimationEnd += listenerForCallbackForDeleteAnimationEnd;
-            itemToRemove.StartAnimation(_discardAnimation);
+            discardAnimation.AnimationEnd += listenerForCallbackForDeleteAnimationEnd;
+            itemToRemove.StartAnimation(discardAnimation);
         }
 
         public override LayoutParams GenerateLayoutParams(IAttributeSet attrs)
