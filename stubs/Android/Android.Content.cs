@@ -110,6 +110,7 @@ namespace Android.Content.Res
         internal TypedArray(XmlAttrs attrs, int[] ids) { this.attrs = attrs; this.ids = ids; }
 
         public string GetString(int index) => attrs == null ? null : AppRes.Text(attrs.Any(AppRes.Name(ids[index])));
+        public void Recycle() { }
     }
 }
 

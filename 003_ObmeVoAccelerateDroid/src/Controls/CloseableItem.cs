@@ -307,10 +307,12 @@ namespace ObmeVo.Accelerate.Droid.Controls
                 var view = LayoutInflater.From(context).Inflate(Resource.Layout.closeableItemControl, null);
                 AddView(view);
                 textview = (TextView)FindViewWithTag("labeltxt");
-                imageButton = (ImageButton)FindViewWithTag("imgbtn");
+                imageButton = (ImageButton)FindViewWithTag("closebtn");
+                imageButton.Click += imageButton_Click;
 
                 this.Text = typedArray.GetString(0);
                 textview.Text = this.Text;
+                typedArray.Recycle();
             }
         }
     }
