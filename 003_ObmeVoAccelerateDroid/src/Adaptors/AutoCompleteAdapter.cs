@@ -9,6 +9,7 @@ using Android.Text.Style;
 using Android.Views;
 using Android.Widget;
 using ObmeVo.Accelerate.Droid.Extensions;
+using ObmeVo.Accelerate.Droid.Helpers;
 using Java.Lang;
 namespace ObmeVo.Accelerate.Droid.Adaptors
 {
@@ -146,9 +147,9 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
         }
 
         /// <summary>
-        /// Android runs this on a worker thread, and it writes enteredText and matchedList on that
-        /// thread. A null or empty constraint returns results with no values and leaves the
-        /// previous matches untouched.
+        /// Android runs this on a worker thread, so it only reads the source; PublishResults hands
+        /// the matches and the typed text to the adapter. A null or empty constraint returns
+        /// results with no values and leaves the previous matches untouched.
         /// </summary>
         protected override FilterResults PerformFiltering(Java.Lang.ICharSequence constraint)
         {
@@ -160,22 +161,14 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
 
             var userInput = constraint.ToString();
 
-            var newlist = new List<T>();
-            
             #region Display Options
-            autoCompleteAdapter.enteredText = userInput;
-            
             // Keeps the source order and stops at MaxItemsToShow. For example, with 25 matches
-            // only the first 10 are kept. The Select fills newlist as a side effect, and ToArray
-            // forces that to happen before the copy below.
+            // only the first 10 are kept.
             var results = autoCompleteAdapter.data.Where((a) => displayTextFormatter(a).IndexOf(userInput, StringComparison.OrdinalIgnoreCase) > -1)
                                   .Take(autoCompleteAdapter.MaxItemsToShow)
-                                  .Select(a => { newlist.Add(a); return a.ToJavaObject(); }).ToArray();
+                                  .Select(a => a.ToJavaObject()).ToArray();
             #endregion
 
-            // Refilled in place, so the adapter keeps the same list instance.
-            autoCompleteAdapter.matchedList.Clear();
-            autoCompleteAdapter.matchedList.AddRange(newlist);
             returnObj.Count = results.Length;
             returnObj.Values = Java.Lang.Object.FromArray(results);
             constraint.Dispose();
@@ -184,11 +177,17 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
         }
 
         /// <summary>
-        /// Runs on the UI thread. Empty results invalidate the list, and any matches trigger a
-        /// refresh.
+        /// Runs on the UI thread, where the adapter takes the matches and the typed text, so rows
+        /// are never bound while they change. Empty results invalidate the list, and any matches
+        /// trigger a refresh.
         /// </summary>
         protected override void PublishResults(ICharSequence constraint, FilterResults results)
         {
+            if (results.Values != null)
+            {
+                autoCompleteAdapter.enteredText = constraint.ToString();
+                autoCompleteAdapter.matchedList = results.Values.ToArray<JavaObject>().Select(a => (T)a.Instance).ToList();
+            }
             using (var values = results.Values)
                 if (values == null || values.ToArray<Java.Lang.Object>().Length < 1)
                 {
