@@ -69,6 +69,8 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
                 // The position goes in the Tag so the shared handler can find the row it was
                 // tapped on.
                 holder.imgCloseUserNotification.Tag = position;
+                // A row recycled from an ordinary notification must not open the shortlist.
+                holder.UserNotificationName.Click -= OnClickUserNotification;
             }
             else
             {
@@ -110,8 +112,13 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
 
                 }
             }
+            else
+            {
+                // With no job there is no message; a recycled row must not keep the previous one.
+                holder.UserNotificationName.Text = string.Empty;
+            }
             // Always reset here. Type 3 and 4 rows get a text tag too, but their text has no click
-            // handler added in this bind.
+            // handler in this bind.
             holder.UserNotificationName.Tag = position;
             return view;
         }
