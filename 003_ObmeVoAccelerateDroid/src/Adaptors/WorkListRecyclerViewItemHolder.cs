@@ -84,8 +84,8 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
         }
 
         /// <summary>
-        /// Fields are only set, never cleared. When a recycled card gets a job with no skills or
-        /// status, it keeps the previous job's values.
+        /// Skills, status icon and seeker count are cleared when the job has none, so a recycled
+        /// card never keeps the previous job's values.
         /// </summary>
         public void BindViewHolder(Job job, string workListType)
         {
@@ -111,6 +111,10 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
                     }
                     TextViewWorkSkills.Text = String.Join(", ", skills);
                 }
+                else
+                {
+                    TextViewWorkSkills.Text = string.Empty;
+                }
 
                 if (!String.IsNullOrEmpty(job.JobStatus))
                 {
@@ -125,10 +129,18 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
                         _imgStatus.SetImageResource(Resource.Drawable.Icon_Approved);
                     }
                 }
+                else
+                {
+                    _imgStatus.SetImageDrawable(null);
+                }
 
                 if (job.AppliedCount != null && workListType.ToLower() != "allworksapplied")
                 {
                     _textSeekerCount.Text = job.AppliedCount.ToString();
+                }
+                else
+                {
+                    _textSeekerCount.Text = string.Empty;
                 }
 
                 // The applied list hides the seeker count, icon and divider. Other lists never set
