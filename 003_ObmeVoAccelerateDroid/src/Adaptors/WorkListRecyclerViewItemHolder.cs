@@ -158,10 +158,9 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
         {
             if (OnItemClick != null)
             {
-                // Cards created by the user with no seekers show a notice instead of navigating.
-                // Convert.ToInt32 on the text throws if it is not numeric. An empty string makes
-                // it throw a FormatException.
-                if (_workListType.Equals("AllWorksCreatedByMe") && Convert.ToInt32(_textSeekerCount.Text) <= 0)
+                // Cards created by the user with no seekers, or no seeker count, show a notice
+                // instead of navigating. Convert.ToInt32 on the text throws if it is not numeric.
+                if (_workListType.Equals("AllWorksCreatedByMe") && (_textSeekerCount.Text == string.Empty || Convert.ToInt32(_textSeekerCount.Text) <= 0))
                 {
                     var snackbar = Snackbar.Make(_itemView, _itemView.Context.GetString(Resource.String.NoSeekerAppliedOnJob), Snackbar.LengthLong);
                     snackbar.View.SetBackgroundColor(Android.Graphics.Color.LightGreen);
