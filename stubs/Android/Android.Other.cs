@@ -32,6 +32,9 @@ namespace Android.OS
 {
     public class Bundle : Java.Lang.Object
     {
+        private readonly Dictionary<string, string> strings = new Dictionary<string, string>();
+        public void PutString(string key, string value) => strings[key] = value;
+        public string GetString(string key) => strings.TryGetValue(key, out var v) ? v : null;
     }
 
     public interface IBinder : Java.Lang.IJavaObject

@@ -19,8 +19,8 @@ namespace ObmeVo.Accelerate.Droid.Fragments
     public class WorkListFragment : BaseFragment
     {
         /// <summary>
-        /// Held only in a field, not in Arguments, so it is lost when the system recreates the
-        /// fragment.
+        /// Also kept in Arguments, which the system gives back to a fragment it recreates; OnCreate
+        /// reads it from there.
         /// </summary>
         private string _fragmentType;
         private RelayCommand<SearchCriteriaRequest> _fragmentCommand;
@@ -49,6 +49,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
         public static WorkListFragment NewInstance(string fragmentType)
         {
             var fragment = new WorkListFragment { Arguments = new Bundle(), FragmentType = fragmentType };
+            fragment.Arguments.PutString(nameof(FragmentType), fragmentType);
             return fragment;
         }
 
@@ -76,6 +77,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            _fragmentType = Arguments.GetString(nameof(FragmentType));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
