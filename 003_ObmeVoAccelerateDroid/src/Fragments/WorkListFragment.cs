@@ -40,7 +40,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
 
         private ProgressBar ProgressBar
         {
-            // Looked up once and cached; needs View to exist.
+            // Looked up once per view (OnCreateView drops the old one); needs View to exist.
             get { return _progressBar ?? (_progressBar = View.FindViewById<ProgressBar>(Resource.Id.progressBarPull)); }
         }
 
@@ -83,6 +83,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
+            _progressBar = null;
             return inflater.Inflate(Resource.Layout.fragment_recycler_view, container, false); 
         }
 
