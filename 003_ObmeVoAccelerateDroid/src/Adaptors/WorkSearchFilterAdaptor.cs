@@ -60,17 +60,17 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
             // The label shows the text after the first '|' plus the count, for example "Tech|C#"
             // with count 3 gives "C#|...", as "C# (3)".
             holder.WorkSearchFilterName.Text = RemoveSkillsAttributeText(searchFilter.Text) + " (" + searchFilter.Count.ToString() + ")";
-            // The Tag must be set before Checked. Changing Checked fires OnCheckSelectionChanged,
-            // which reads the position from the Tag.
+            // The handler is off while Checked is set, so binding a row raises no filter change.
             holder.CheckSearchFilter.Tag = position;
+            holder.CheckSearchFilter.CheckedChange -= OnCheckSelectionChanged;
             holder.CheckSearchFilter.Checked = searchFilter.IsSelected;
+            holder.CheckSearchFilter.CheckedChange += OnCheckSelectionChanged;
 
             return view;
         }
 
         /// <summary>
-        /// Also runs when GetView sets Checked programmatically, so binding alone can raise
-        /// OnFilterChangedEvent.
+        /// Runs when the user toggles a check box; GetView detaches it while it sets Checked.
         /// </summary>
         private void OnCheckSelectionChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
