@@ -174,7 +174,12 @@ namespace Android.App
         public View FindViewById(int id) => Root.FindViewById(id);
         public void Show() => Overlays.Show(this);
         public void Dismiss() => Overlays.Hide(this);
-        public void Cancel() => Dismiss();
+        public event EventHandler CancelEvent;
+        public void Cancel()
+        {
+            CancelEvent?.Invoke(this, EventArgs.Empty);
+            Dismiss();
+        }
     }
 
     // Title, message and the three buttons (button1 positive, button2 negative, button3 neutral); a button

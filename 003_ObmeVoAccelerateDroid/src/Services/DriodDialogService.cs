@@ -51,8 +51,8 @@ namespace ObmeVo.Accelerate.Droid.Services
         public Task<DialogResult> ShowDeclaration(View view, string title, string message)
         {
             var mContext = view.Context;
-            // Stays NO if the dialog is dismissed without a button, which leaves the wait below
-            // blocked.
+            // Stays NO (the same value as CANCEL) if back or an outside touch cancels the dialog
+            // without a button.
             var ret = DialogResult.NO;
             var resetEvent = new ManualResetEventSlim();
             var dialog = new AlertDialog.Builder(mContext)
@@ -61,6 +61,7 @@ namespace ObmeVo.Accelerate.Droid.Services
             .SetNegativeButton("CANCEL", (a, b) => { ret = DialogResult.CANCEL; resetEvent.Set(); })
             .SetPositiveButton("ACCEPT", (s, e) => { ret = DialogResult.OK; resetEvent.Set(); })
             .Show();
+            dialog.CancelEvent += (s, e) => { resetEvent.Set(); };
             // Styling is applied after Show because the message view and buttons exist only once
             // the dialog is shown.
             var msgTv = (TextView)dialog.FindViewById(Android.Resource.Id.Message);
@@ -74,7 +75,7 @@ namespace ObmeVo.Accelerate.Droid.Services
             // Hides the keyboard so it does not cover the dialog buttons.
             HideKeyPad(view);
 
-            // Completes with OK for ACCEPT or CANCEL for the negative button.
+            // Completes with OK for ACCEPT, or CANCEL for the negative button or a cancel.
             return Task.Factory.StartNew((a) =>
             {
                 resetEvent.Wait();

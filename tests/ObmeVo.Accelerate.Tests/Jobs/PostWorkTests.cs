@@ -31,10 +31,11 @@ namespace ObmeVo.Accelerate.Tests.Jobs
                 "tap btnInitiativeDatePicker", "pick tvInitiative 0",                               // 15, 16
                 "tap btnPostWork",                                                              // 17
                 "type etHours 7.5", "type etHours abc",                                         // 18, 19
-                "tap btnPostWork", "dialog CANCEL", "tap btnPostWork", "dialog ACCEPT",         // 20-23
-                "type etTitle Draft", "tap btnReset",                                           // 24, 25
-                "type etTitle Draft", "back", "tap btnPostWork",                                // 26-28
-                "back", "drawer workflow_Menu"));                                               // 29, 30
+                "tap btnPostWork", "dialog CANCEL", "tap btnPostWork", "back",                  // 20-23
+                "tap btnPostWork", "dialog ACCEPT",                                             // 24, 25
+                "type etTitle Draft", "tap btnReset",                                           // 26, 27
+                "type etTitle Draft", "back", "tap btnPostWork",                                // 28-30
+                "back", "drawer workflow_Menu"));                                               // 31, 32
 
             foreach (var error in new[] { "etTitle error=\"Please enter title.\" (focused)", "etDescription error=\"Please enter description.\"",
                 "etHours error=\"Hours should be greater than 0.\"", "autocompletetv error=\"Please select at least one skill.\"",
@@ -53,16 +54,19 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.DoesNotContain("error=\"Please", step[17]);
             Assert.Contains("dialog: \"Declaration\"", step[20]);
             Assert.Contains("snackbar: \"Please accept to continue.\"", step[21]);
-            var posted = System.Text.RegularExpressions.Regex.Match(step[23], "snackbar: \"Its done! Work is sucessfully posted with ID: (\\d+)\"");
-            Assert.True(posted.Success, step[23]);
+            // Back cancels the declaration as CANCEL does, and the next post asks again.
+            Assert.DoesNotContain("dialog:", step[23]);
+            Assert.Contains("dialog: \"Declaration\"", step[24]);
+            var posted = System.Text.RegularExpressions.Regex.Match(step[25], "snackbar: \"Its done! Work is sucessfully posted with ID: (\\d+)\"");
+            Assert.True(posted.Success, step[25]);
             foreach (var cleared in new[] { "EditText etTitle (focused)\n", "EditText etDescription\n", "EditText etHours\n", "TextView tvWorkCat\n", "TextView tvInitiative\n" })
-                Assert.Contains(cleared, step[23]);
-            Assert.DoesNotContain("labeltxt", step[23]);
-            Assert.Contains("EditText etTitle (focused)\n", step[25]);
-            Assert.Contains("EditText etTitle \"Draft\"", step[26]);
-            Assert.Matches("EditText etTitle( \\(focused\\))?\n", step[28]);
-            Assert.Contains("tvWorkName \"Build a dashboard\"\n      TextView tvSkills \"Payments, Gardening\"", step[30]);
-            Assert.Contains("tvOldManDays \"7.5 Hrs\"", step[30]);
+                Assert.Contains(cleared, step[25]);
+            Assert.DoesNotContain("labeltxt", step[25]);
+            Assert.Contains("EditText etTitle (focused)\n", step[27]);
+            Assert.Contains("EditText etTitle \"Draft\"", step[28]);
+            Assert.Matches("EditText etTitle( \\(focused\\))?\n", step[30]);
+            Assert.Contains("tvWorkName \"Build a dashboard\"\n      TextView tvSkills \"Payments, Gardening\"", step[32]);
+            Assert.Contains("tvOldManDays \"7.5 Hrs\"", step[32]);
         }
 
         [Fact]
