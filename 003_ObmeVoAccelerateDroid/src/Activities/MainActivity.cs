@@ -290,10 +290,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
                 //changing the Location field first letter to UpperCase
                 TextView userLocation = headerView.FindViewById<TextView>(Resource.Id.userLocation);
-                // An empty location would throw on the first-letter index; "LONDON" becomes
-                // "London".
-                string LocationString = MainViewModel.UserProfile.Location.ToLower();
-                userLocation.Text = char.ToUpper(LocationString[0]).ToString() + LocationString.Substring(1);
+                // An empty or missing location is shown empty; "LONDON" becomes "London".
+                string LocationString = MainViewModel.UserProfile.Location?.ToLower() ?? string.Empty;
+                userLocation.Text = LocationString.Length == 0 ? LocationString : char.ToUpper(LocationString[0]).ToString() + LocationString.Substring(1);
             }
         }
 

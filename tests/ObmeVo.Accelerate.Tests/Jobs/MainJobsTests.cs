@@ -41,6 +41,9 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.DoesNotContain("btnPostWork", priya);
             Assert.DoesNotContain("workflow_Menu", priya);
             Assert.DoesNotContain("marketPlace_Menu", priya);
+
+            // No location in the directory: the drawer shows it empty.
+            Assert.Contains("userDepartment \"Data Services\"\n    TextView userLocation\n", Phone.Steps(Phone.Run("anil.menon", "menu home"))[1]);
         }
 
         [Fact]
