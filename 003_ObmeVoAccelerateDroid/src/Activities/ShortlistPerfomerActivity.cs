@@ -243,12 +243,16 @@ namespace ObmeVo.Accelerate.Droid.Activities
             progress.Show();
 
             // The dialog closes when the save command becomes executable again, which is when the
-            // save finishes.
-            ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged +=
+            // save finishes; the handler then removes itself, so handlers do not pile up per click.
+            EventHandler saved = null;
+            ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged += saved =
                 (s, a) =>
                 {
                     if (ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecute(null))
+                    {
+                        ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged -= saved;
                         progress.Cancel();
+                    }
                 };
 
             ShortlistPerformerViewModel.SaveShortlistPerformerCommand.Execute(ShortlistPerformerViewModel.ShortlistJobDetail);
@@ -265,11 +269,15 @@ namespace ObmeVo.Accelerate.Droid.Activities
             progress.Indeterminate = true;
             progress.Show();
 
-            ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged +=
+            EventHandler saved = null;
+            ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged += saved =
                 (s, a) =>
                 {
                     if (ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecute(null))
+                    {
+                        ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged -= saved;
                         progress.Cancel();
+                    }
                 };
 
             ShortlistPerformerViewModel.SaveShortlistPerformerCommand.Execute(ShortlistPerformerViewModel.ShortlistJobDetail);
@@ -298,12 +306,14 @@ namespace ObmeVo.Accelerate.Droid.Activities
             progress.Indeterminate = true;
             progress.Show();
             // Attached before Execute, as the other commands here are, so a freeze that completes at once
-            // still closes the dialog.
-            ShortlistPerformerViewModel.FreezeJobCommand.CanExecuteChanged +=
+            // still closes the dialog; it removes itself once run, so no later visit runs it again.
+            EventHandler frozen = null;
+            ShortlistPerformerViewModel.FreezeJobCommand.CanExecuteChanged += frozen =
                 (s, eve) =>
                 {
                     if (ShortlistPerformerViewModel.FreezeJobCommand.CanExecute(null))
                     {
+                        ShortlistPerformerViewModel.FreezeJobCommand.CanExecuteChanged -= frozen;
                         progress.Cancel();
                         Snackbar snack = Snackbar.Make(FindViewById(Android.Resource.Id.Content), GetString(Resource.String.FreezeCompleted), 0);
                         snack.View.SetBackgroundColor(Color.LightGreen);
