@@ -102,11 +102,14 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
                 progressDialog.Indeterminate = true;
                 progressDialog.Show();
-                // The handler is added on every confirmed apply, so handlers pile up.
-                WorkDetailsViewModel.PostApplyJobCommand.CanExecuteChanged += delegate
+                // The handler is added on every confirmed apply and removes itself once the apply
+                // has finished, so handlers do not pile up.
+                EventHandler applied = null;
+                WorkDetailsViewModel.PostApplyJobCommand.CanExecuteChanged += applied = delegate
                 {
                     if(WorkDetailsViewModel.PostApplyJobCommand.CanExecute(null))
                     {
+                        WorkDetailsViewModel.PostApplyJobCommand.CanExecuteChanged -= applied;
                         progressDialog.Cancel();
                     }
                 };
@@ -143,6 +146,14 @@ namespace ObmeVo.Accelerate.Droid.Activities
             WorkDetailsViewModel.LoadUserProfileCommand.Execute(false);
         }
 
+        protected override void OnPause()
+        {
+            base.OnPause();
+            // Undoes the subscriptions made on resume, so resumes and later visits do not add more.
+            WorkDetailsViewModel.LoadUserJobDetailsCommand.CanExecuteChanged -= LoadUserJobDetailsCommand_CanExecuteChanged;
+            WorkDetailsViewModel.LoadUserProfileCommand.CanExecuteChanged -= OnLoadProfileExecuteChanged;
+        }
+
         private ProgressBar _progressBar;
         private ProgressBar ProgressBar => _progressBar ?? (_progressBar = FindViewById<ProgressBar>(Resource.Id.progress));
 
@@ -160,8 +171,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
         protected override void SetPlatformParametersOnViewModel()
         {
             WorkDetailsViewModel.PlatformParameters = new Microsoft.IdentityModel.Clients.ActiveDirectory.PlatformParameters(this);
-            // These events are subscribed on each platform setup with no matching removal in this
-            // activity.
+            // These events are subscribed on each platform setup (in OnCreate) and removed in
+            // OnDestroy.
             WorkDetailsViewModel.OnJobDetailsFetchCompletion += WorkDetailsViewModel_OnJobDetailsFetchCompletion;
             WorkDetailsViewModel.OnApplyForJobComplete += WorkDetailsViewModel_OnApplyForJobComplete;
         }
@@ -275,6 +286,13 @@ namespace ObmeVo.Accelerate.Droid.Activities
             base.OnStop();
             // Reset when the screen leaves view so the next details screen starts as not applied.
             WorkDetailsViewModel.IsWorkApplied = false;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            WorkDetailsViewModel.OnJobDetailsFetchCompletion -= WorkDetailsViewModel_OnJobDetailsFetchCompletion;
+            WorkDetailsViewModel.OnApplyForJobComplete -= WorkDetailsViewModel_OnApplyForJobComplete;
         }
     }
 }
