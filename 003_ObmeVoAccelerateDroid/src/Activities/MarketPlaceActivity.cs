@@ -23,10 +23,15 @@ namespace ObmeVo.Accelerate.Droid.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            // The handler is added on every resume and never removed, so each resume adds one more
-            // subscription.
+            // The handler is added on every resume and removed again in OnPause.
             MarketPlaceViewModel.LoadUserJobStatisticsCommand.CanExecuteChanged += LoadUserJobStatisticsCommand_CanExecuteChanged;
             MarketPlaceViewModel.LoadUserJobStatisticsCommand.Execute(null);
+        }
+
+        protected override void OnPause()
+        {
+            base.OnPause();
+            MarketPlaceViewModel.LoadUserJobStatisticsCommand.CanExecuteChanged -= LoadUserJobStatisticsCommand_CanExecuteChanged;
         }
 
         void LoadUserJobStatisticsCommand_CanExecuteChanged(object sender, System.EventArgs e)
@@ -51,8 +56,15 @@ namespace ObmeVo.Accelerate.Droid.Activities
         protected override void SetPlatformParametersOnViewModel()
         {
             MarketPlaceViewModel.PlatformParameters = new PlatformParameters(this);
-            // This is subscribed each time platform parameters are set and never removed here.
+            // This is subscribed each time platform parameters are set (in OnCreate) and removed in
+            // OnDestroy.
             MarketPlaceViewModel.OnMarketJobStatisticsCompletion += BindContent;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            MarketPlaceViewModel.OnMarketJobStatisticsCompletion -= BindContent;
         }
 
         ProgressBar ProgressBar
