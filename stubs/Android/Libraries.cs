@@ -310,9 +310,13 @@ namespace Square.Picasso
     public class Picasso : Java.Lang.Object
     {
         internal readonly OkHttpDownloader Loader;
+        private bool shutDown;
         private Picasso(OkHttpDownloader loader) { Loader = loader; }
 
-        public RequestCreator Load(string path) => new RequestCreator(this, path);
+        public RequestCreator Load(string path) => shutDown ? throw new InvalidOperationException("Picasso instance already shut down.") : new RequestCreator(this, path);
+
+        // Takes no more requests; its loads run on the shared background work, so nothing else is held.
+        public void Shutdown() => shutDown = true;
 
         public class Builder : Java.Lang.Object
         {

@@ -244,6 +244,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
             }
         }
 
+        private Picasso picasso;
+
         /// <summary>
         /// Loads the profile photo once the token command can run again, meaning it has finished.
         /// </summary>
@@ -263,7 +265,10 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
                         OkHttpDownloader downloader = new OkHttpDownloader(client);
 
-                        var picasso = new Picasso.Builder(this).Downloader(downloader).Build();
+                        // The instance built on the previous resume is shut down, so resumes do not
+                        // leave one more behind each time.
+                        picasso?.Shutdown();
+                        picasso = new Picasso.Builder(this).Downloader(downloader).Build();
                         // The load is queued with this Picasso instance and the client that owns
                         // the interceptor.
                         picasso.Load(MainViewModel.ProfilePictureUrl).Into(imgCircle);
