@@ -139,6 +139,13 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
             SkillsandInterestViewModel.OnModelValidationError += SkillsandInterestViewModel_OnModelValidationError;
             SkillsandInterestViewModel.OnViewModelChanged += SkillsandInterestViewModelOn_OnViewModelChanged;
+            // A profile load that a stop cut off is listened to again, and one that ended meanwhile
+            // is shown now.
+            if (isDataLoaded && _userProfile == null)
+            {
+                SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecuteChanged += OnUserProfleExecuteChanged;
+                OnUserProfleExecuteChanged(this, EventArgs.Empty);
+            }
             HideSoftKeyBoard();
         }
 
@@ -226,7 +233,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
             SkillsandInterestViewModel.OnViewModelChanged -= SkillsandInterestViewModelOn_OnViewModelChanged;
             // The profile-load handler is added in OnAccelerateResumeSuccess, so removing it here
-            // stops late results from reaching a stopped screen.
+            // stops late results from reaching a stopped screen; OnStart adds it again while the
+            // profile is not shown.
             SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecuteChanged -= OnUserProfleExecuteChanged;
            
         }
@@ -311,14 +319,15 @@ namespace ObmeVo.Accelerate.Droid.Activities
         }
         /// <summary>
         /// Counts a skill as a duplicate if the same instance is already pending, or if a saved
-        /// interest has the same Name and Type. This needs _userProfile to be loaded first.
+        /// interest has the same Name and Type. Before the profile is loaded, or when it has no
+        /// interest list, no saved interest counts.
         /// </summary>
         private bool IsInterestAreaAlreadyExists(JobDomainTech skill)
         {
             var skillExists = false;
             var newSkillsCount = newSkills.FindIndex(s => s == skill);
             var existingSkilsCount =
-                _userProfile.UserInterest.Where(s => s.Name == skill.Name && s.Type == skill.Type).Count();
+                _userProfile?.UserInterest?.Where(s => s.Name == skill.Name && s.Type == skill.Type).Count() ?? 0;
             if (newSkillsCount > -1 || existingSkilsCount > 0)
             {
                 skillExists = true;

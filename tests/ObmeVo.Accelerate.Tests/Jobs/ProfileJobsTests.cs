@@ -55,6 +55,13 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Contains("labeltxt \"Mentoring\"", step[21]);
             Assert.DoesNotContain("labeltxt \"React\"", step[21]);
             Assert.Contains("ListView (1 rows)\n        [0]\n          TextView txtFilterText \"Technology|Backend|Python\"\n  ImageButton btnadd", step[22]);
+
+            // Opened while Main's connection dialog is up, the screen has no profile yet; a typed skill is still taken.
+            var offline = Phone.Steps(Phone.Run("asha.rao",
+                "network off", "start SkillsandInterestActivity", "type autoCompleteTextView Mentoring", "tap btnadd"));
+            Assert.Contains("ProgressBar progressBarskilldet", offline[3]);
+            Assert.Contains("otherfilterlbl \"Others\"\n  CloseableItemList filter_othersList\n    TextView labeltxt \"Mentoring\"", offline[4]);
+            Assert.DoesNotContain("uncaught exception", offline[4]);
         }
 
         [Fact]
