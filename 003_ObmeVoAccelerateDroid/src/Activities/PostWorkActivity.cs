@@ -66,6 +66,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         private Button _btnReset;
 
         private List<Binding<string, string>> _bindingInfoList;
+        private NotifyCollectionChangedEventHandler _jobSkillListChanged;
         private View _currentView;
         public View CurrentView
         {
@@ -317,8 +318,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
         }
 
         /// <summary>
-        /// Detaches the bindings so the view model stops updating destroyed views. It then resets
-        /// the shared view model, so the next instance of this screen starts empty.
+        /// Detaches the bindings and the skill list handler so the view model stops updating
+        /// destroyed views. It then resets the shared view model, so the next instance of this
+        /// screen starts empty.
         /// </summary>
         protected override void OnDestroy()
         {
@@ -328,6 +330,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 vmbinding?.Detach();
 
             _bindingInfoList.Clear();
+            PostJobViewModel.JobSkillList.CollectionChanged -= _jobSkillListChanged;
             PostJobViewModel.ResetCommand.Execute(null);
         }
 
@@ -392,8 +395,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 autoComplete.Text = string.Empty;
             };
             // Skill chips are driven only by this collection. Reset clears every chip, and
-            // additions create chips. Removals are handled in FilterItem_OnClose, not here.
-            PostJobViewModel.JobSkillList.CollectionChanged += (s, e) =>
+            // additions create chips. Removals are handled in FilterItem_OnClose, not here. The
+            // handler is kept so OnDestroy can remove it from the shared view model's list.
+            PostJobViewModel.JobSkillList.CollectionChanged += _jobSkillListChanged = (s, e) =>
             {
                 if (e.Action == NotifyCollectionChangedAction.Reset)
                 {
