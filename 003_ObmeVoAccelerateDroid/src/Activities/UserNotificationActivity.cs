@@ -135,6 +135,10 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             base.OnStop();
             UserNotificationViewModel.OnUserNotificationViewModelChanged -= UserNotificationViewModelOn_OnUserNotificationViewModelChanged;
+            // A stopped screen no longer hears the ProgressClose of a progress dialog still open,
+            // so that dialog is closed here.
+            _progressDialog?.Dismiss();
+            _progressDialog = null;
         }
 
         private ProgressDialog _progressDialog;
