@@ -228,9 +228,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
         /// </summary>
         protected override void OnStop()
         {
-            // OnModelValidationError is subscribed in OnStart but is not removed here.
             base.OnStop();
 
+            SkillsandInterestViewModel.OnModelValidationError -= SkillsandInterestViewModel_OnModelValidationError;
             SkillsandInterestViewModel.OnViewModelChanged -= SkillsandInterestViewModelOn_OnViewModelChanged;
             // The profile-load handler is added in OnAccelerateResumeSuccess, so removing it here
             // stops late results from reaching a stopped screen; OnStart adds it again while the
@@ -267,13 +267,18 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
             newSkills.ForEach(interestArea => SkillsandInterestViewModel.InterestList.Add(interestArea));
 
-            // A new handler is added on every Save click and none is removed, so each earlier
-            // dialog also gets a Cancel call when the command becomes executable again.
-            SkillsandInterestViewModel.SaveInterestCommand.CanExecuteChanged += (s, a) =>
+            // A new handler is added on every Save click; it removes itself once it has closed
+            // its dialog, when the command becomes executable again.
+            EventHandler saveDone = null;
+            saveDone = (s, a) =>
             {
                 if (SkillsandInterestViewModel.SaveInterestCommand.CanExecute(null))
+                {
                     progressDialog.Cancel();
+                    SkillsandInterestViewModel.SaveInterestCommand.CanExecuteChanged -= saveDone;
+                }
             };
+            SkillsandInterestViewModel.SaveInterestCommand.CanExecuteChanged += saveDone;
             SkillsandInterestViewModel.SaveInterestCommand.Execute(null);
             HideSoftKeyBoard();
         }
@@ -392,12 +397,17 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 progressDialog.Indeterminate = true;
                 progressDialog.Show();
 
-                // As with Save, this adds one more handler on every delete and never removes it.
-                SkillsandInterestViewModel.DeleteInterestCommand.CanExecuteChanged += (s, a) =>
+                // As with Save, each delete adds a handler that removes itself once it has run.
+                EventHandler deleteDone = null;
+                deleteDone = (s, a) =>
                 {
                     if (SkillsandInterestViewModel.DeleteInterestCommand.CanExecute(null))
+                    {
                         progressDialog.Cancel();
+                        SkillsandInterestViewModel.DeleteInterestCommand.CanExecuteChanged -= deleteDone;
+                    }
                 };
+                SkillsandInterestViewModel.DeleteInterestCommand.CanExecuteChanged += deleteDone;
                 SkillsandInterestViewModel.DeleteInterestCommand.Execute(clearedSkill);
                 HideSoftKeyBoard();
             }
