@@ -150,11 +150,12 @@ namespace ObmeVo.Accelerate.Droid.Activities
         }
 
         /// <summary>
-        /// Rebuilds all three sections from scratch: every section is hidden and emptied first, so
-        /// chips are never doubled when this runs again.
+        /// Rebuilds all three sections from scratch: every section is hidden and emptied first, and
+        /// the shown chips forgotten, so chips are never doubled when this runs again.
         /// </summary>
         private void SkillsandInterestViewModelOn_OnViewModelChanged()
         {
+            selectedSkills.Clear();
             foreach (var skilltype in new[]
             {
                 SkillsandInterestViewModel.SkillCodeTechnology, SkillsandInterestViewModel.SkillCodeDomain,
@@ -323,14 +324,14 @@ namespace ObmeVo.Accelerate.Droid.Activities
             if (isNewAdd) newSkills.Add(skill);
         }
         /// <summary>
-        /// Counts a skill as a duplicate if the same instance is already pending, or if a saved
-        /// interest has the same Name and Type. Before the profile is loaded, or when it has no
-        /// interest list, no saved interest counts.
+        /// Counts a skill as a duplicate if a pending skill or a saved interest has the same Name
+        /// and Type. Before the profile is loaded, or when it has no interest list, no saved
+        /// interest counts.
         /// </summary>
         private bool IsInterestAreaAlreadyExists(JobDomainTech skill)
         {
             var skillExists = false;
-            var newSkillsCount = newSkills.FindIndex(s => s == skill);
+            var newSkillsCount = newSkills.FindIndex(s => s.Name == skill.Name && s.Type == skill.Type);
             var existingSkilsCount =
                 _userProfile?.UserInterest?.Where(s => s.Name == skill.Name && s.Type == skill.Type).Count() ?? 0;
             if (newSkillsCount > -1 || existingSkilsCount > 0)
