@@ -132,11 +132,11 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         }
         public RelayCommand<JobDomainTech> AddDomainTech
         {
-            // The command is created once on first use. The same skill is never added twice, and
-            // equality follows JobDomainTech's Equals.
+            // The command is created once on first use. The same skill is never added twice: a
+            // skill with the same Name and Type, such as free text typed again, counts as the same.
             get => _addDomainTech ?? (_addDomainTech = new RelayCommand<JobDomainTech>((a) =>
                    {
-                       if (!JobSkillList.Contains(a))
+                       if (!JobSkillList.Any(s => s.Name == a.Name && s.Type == a.Type))
                            JobSkillList.Add(a);
                    }));
         }

@@ -67,6 +67,11 @@ namespace ObmeVo.Accelerate.Tests.Jobs
             Assert.Matches("EditText etTitle( \\(focused\\))?\n", step[30]);
             Assert.Contains("tvWorkName \"Build a dashboard\"\n      TextView tvSkills \"Payments, Gardening\"", step[32]);
             Assert.Contains("tvOldManDays \"7.5 Hrs\"", step[32]);
+
+            // The same free text skill added twice makes one chip.
+            var twice = Phone.Steps(Phone.Run("asha.rao", "tap btnPostWork", "type autocompletetv Gardening", "tap ibaddskill",
+                "type autocompletetv Gardening", "tap ibaddskill"));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(twice[5], "labeltxt \"Gardening\""));
         }
 
         [Fact]
