@@ -106,7 +106,7 @@ namespace ObmeVo.Accelerate.Tests.App
             var model = new HaveYourSayViewModel(null, null, null, service) { FeedbackData = "Clearer filters", RatingID = 3 };
             var shown = new List<(string, DialogMode)>();
             model.OnNotifyUser += (message, title, mode) => { shown.Add((message, mode)); return Task.FromResult(DialogResult.SUCCESS); };
-            // A reset before the submit command was first asked for clears the form too.
+            // A reset before the submit command was first asked for (as a screen may do when it opens) does not throw.
             model.Reset();
 
             model.SaveFeedbackCommand.Execute(null);
