@@ -60,22 +60,23 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
             // The label shows the text after the first '|' plus the count, for example "Tech|C#"
             // with count 3 gives "C#|...", as "C# (3)".
             holder.WorkSearchFilterName.Text = RemoveSkillsAttributeText(searchFilter.Text) + " (" + searchFilter.Count.ToString() + ")";
-            // The handler is off while Checked is set, so binding a row raises no filter change.
+            // The Tag must be set before Checked. Changing Checked fires OnCheckSelectionChanged,
+            // which reads the position from the Tag.
             holder.CheckSearchFilter.Tag = position;
-            holder.CheckSearchFilter.CheckedChange -= OnCheckSelectionChanged;
             holder.CheckSearchFilter.Checked = searchFilter.IsSelected;
-            holder.CheckSearchFilter.CheckedChange += OnCheckSelectionChanged;
 
             return view;
         }
 
         /// <summary>
-        /// Runs when the user toggles a check box; GetView detaches it while it sets Checked.
+        /// Also runs when GetView sets Checked programmatically; only a change of the stored
+        /// selection, which binding never makes, raises OnFilterChangedEvent.
         /// </summary>
         private void OnCheckSelectionChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             CheckBox chkButton = (CheckBox)sender;
             var position = (int)((CheckBox)sender).Tag;
+            var selectionChanged = _filters[position].IsSelected != e.IsChecked;
             if (e.IsChecked)
             {
                 _filters[position].IsSelected = true;
@@ -86,7 +87,8 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
                 _filters[position].IsSelected = false;
                 chkButton.SetHighlightColor(Android.Graphics.Color.White);
             }
-            OnFilterChangedEvent?.Invoke();
+            if (selectionChanged)
+                OnFilterChangedEvent?.Invoke();
         }
 
         private string RemoveSkillsAttributeText(string SkillsAttribute)
