@@ -1,3 +1,5 @@
+using System;
+using System.Windows.Input;
 using Android.App;
 using Android.OS;
 using Android.Runtime;
@@ -85,6 +87,22 @@ namespace ObmeVo.Accelerate.Droid.Activities
 		{
 			if (!CrossConnectivity.Current.IsConnected)
 				await Utilities.DisplayNetworkConnectivityDialog (this);
+		}
+
+		/// <summary>
+		/// Cancels the progress dialog once the command can run again, which is when the run it
+		/// shows has finished; the handler then removes itself, so handlers do not pile up on the
+		/// shared view model.
+		/// </summary>
+		protected void CancelWhenDone (ProgressDialog progress, ICommand command)
+		{
+			EventHandler done = null;
+			command.CanExecuteChanged += done = (s, e) => {
+				if (command.CanExecute (null)) {
+					command.CanExecuteChanged -= done;
+					progress.Cancel ();
+				}
+			};
 		}
 
 		protected int ActionBarIcon

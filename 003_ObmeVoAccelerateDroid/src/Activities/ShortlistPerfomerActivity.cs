@@ -243,17 +243,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
             progress.Show();
 
             // The dialog closes when the save command becomes executable again, which is when the
-            // save finishes; the handler then removes itself, so handlers do not pile up per click.
-            EventHandler saved = null;
-            ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged += saved =
-                (s, a) =>
-                {
-                    if (ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecute(null))
-                    {
-                        ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged -= saved;
-                        progress.Cancel();
-                    }
-                };
+            // save finishes.
+            CancelWhenDone(progress, ShortlistPerformerViewModel.SaveShortlistPerformerCommand);
 
             ShortlistPerformerViewModel.SaveShortlistPerformerCommand.Execute(ShortlistPerformerViewModel.ShortlistJobDetail);
         }
@@ -269,16 +260,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
             progress.Indeterminate = true;
             progress.Show();
 
-            EventHandler saved = null;
-            ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged += saved =
-                (s, a) =>
-                {
-                    if (ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecute(null))
-                    {
-                        ShortlistPerformerViewModel.SaveShortlistPerformerCommand.CanExecuteChanged -= saved;
-                        progress.Cancel();
-                    }
-                };
+            CancelWhenDone(progress, ShortlistPerformerViewModel.SaveShortlistPerformerCommand);
 
             ShortlistPerformerViewModel.SaveShortlistPerformerCommand.Execute(ShortlistPerformerViewModel.ShortlistJobDetail);
         }

@@ -268,18 +268,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
             newSkills.ForEach(interestArea => SkillsandInterestViewModel.InterestList.Add(interestArea));
 
-            // A new handler is added on every Save click; it removes itself once it has closed
-            // its dialog, when the command becomes executable again.
-            EventHandler saveDone = null;
-            saveDone = (s, a) =>
-            {
-                if (SkillsandInterestViewModel.SaveInterestCommand.CanExecute(null))
-                {
-                    progressDialog.Cancel();
-                    SkillsandInterestViewModel.SaveInterestCommand.CanExecuteChanged -= saveDone;
-                }
-            };
-            SkillsandInterestViewModel.SaveInterestCommand.CanExecuteChanged += saveDone;
+            // The dialog closes when the command becomes executable again.
+            CancelWhenDone(progressDialog, SkillsandInterestViewModel.SaveInterestCommand);
             SkillsandInterestViewModel.SaveInterestCommand.Execute(null);
             HideSoftKeyBoard();
         }
@@ -398,17 +388,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 progressDialog.Indeterminate = true;
                 progressDialog.Show();
 
-                // As with Save, each delete adds a handler that removes itself once it has run.
-                EventHandler deleteDone = null;
-                deleteDone = (s, a) =>
-                {
-                    if (SkillsandInterestViewModel.DeleteInterestCommand.CanExecute(null))
-                    {
-                        progressDialog.Cancel();
-                        SkillsandInterestViewModel.DeleteInterestCommand.CanExecuteChanged -= deleteDone;
-                    }
-                };
-                SkillsandInterestViewModel.DeleteInterestCommand.CanExecuteChanged += deleteDone;
+                CancelWhenDone(progressDialog, SkillsandInterestViewModel.DeleteInterestCommand);
                 SkillsandInterestViewModel.DeleteInterestCommand.Execute(clearedSkill);
                 HideSoftKeyBoard();
             }

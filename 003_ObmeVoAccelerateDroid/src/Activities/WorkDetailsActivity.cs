@@ -102,17 +102,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
                 progressDialog.Indeterminate = true;
                 progressDialog.Show();
-                // The handler is added on every confirmed apply and removes itself once the apply
-                // has finished, so handlers do not pile up.
-                EventHandler applied = null;
-                WorkDetailsViewModel.PostApplyJobCommand.CanExecuteChanged += applied = delegate
-                {
-                    if(WorkDetailsViewModel.PostApplyJobCommand.CanExecute(null))
-                    {
-                        WorkDetailsViewModel.PostApplyJobCommand.CanExecuteChanged -= applied;
-                        progressDialog.Cancel();
-                    }
-                };
+                CancelWhenDone(progressDialog, WorkDetailsViewModel.PostApplyJobCommand);
                 WorkDetailsViewModel.PostApplyJobCommand.Execute(JobId);
             }
         }
