@@ -74,13 +74,27 @@ namespace ObmeVo.Accelerate.Tests.Core
             }
         }
 
-        [Fact]
-        public void AFailedServiceCallEndsTheLoadCommandsWithoutAnUncaughtException()
+        /// <summary>Runs the steps with a UiContext as the thread's context and gives back what it was handed to throw.</summary>
+        private static List<Exception> UncaughtIn(Action steps)
         {
             var before = SynchronizationContext.Current;
             var context = new UiContext();
             SynchronizationContext.SetSynchronizationContext(context);
             try
+            {
+                steps();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(before);
+            }
+            return context.Uncaught;
+        }
+
+        [Fact]
+        public void AFailedServiceCallEndsTheLoadCommandsWithoutAnUncaughtException()
+        {
+            Assert.Empty(UncaughtIn(() =>
             {
                 var service = DispatchProxy.Create<IJobService, FailingService>();
                 var market = new MarketPlaceViewModel(null, null, null, service);
@@ -95,22 +109,14 @@ namespace ObmeVo.Accelerate.Tests.Core
                 search.LoadAllWorkSearchResultsCommand.Execute(search.AllWorksSearchCriteria);
                 Assert.True(search.LoadBestFitSearchResultsCommand.CanExecute(null));
                 Assert.Empty(search.BestFitSearchResults);
-                Assert.Empty(context.Uncaught);
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(before);
-            }
+            }));
         }
 
         [Fact]
         public void MasterDataFillsTheBoundListsOnTheCallersThreadAndAFailedLoadIsReported()
         {
             Environment.SetEnvironmentVariable("ACCELERATE_DATA_DIR", Directory.CreateTempSubdirectory("accelerate-").FullName);
-            var before = SynchronizationContext.Current;
-            var context = new UiContext();
-            SynchronizationContext.SetSynchronizationContext(context);
-            try
+            Assert.Empty(UncaughtIn(() =>
             {
                 var failing = new PostJobViewModel(DispatchProxy.Create<IJobService, FailingService>(), null, null, null);
                 var notices = new List<string>();
@@ -121,12 +127,7 @@ namespace ObmeVo.Accelerate.Tests.Core
                 failingSkills.LoadMasterDataCommand.Execute(null);
                 failingSkills.LoadUserProfileResultsCommand.Execute(null);
                 Assert.Equal(new[] { "Work categories and skills load failed.", "Skills load failed.", "Interest area(s) load failed." }, notices);
-                Assert.Empty(context.Uncaught);
-            }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(before);
-            }
+            }));
 
             var service = DispatchProxy.Create<IJobService, MasterDataService>();
             var post = new PostJobViewModel(service, null, null, null);
