@@ -2,7 +2,7 @@
 # Writes Resource.designer.cs from the files in this Resources folder, as Xamarin.Android's build
 # does: file names per folder, @+id/ names in layouts and menus, and <string>, <color>, <style>,
 # <item type="id">, <declare-styleable>/<attr> in values. Ids are numbered in sorted name order
-# per type, so they stay stable. Run: python3 003_ObmeVoAccelerateDroid/Resources/gen_resource_designer.py
+# per type, so they stay stable. Run: python3 src/ObmeVo.Accelerate.Droid/Resources/gen_resource_designer.py
 import os
 import re
 import xml.etree.ElementTree as ET
