@@ -109,15 +109,11 @@ namespace ObmeVo.Accelerate.Contracts.Entities
             set { Set(() => Location, ref _location, value); }
         }
 
-        /// <summary>
-        /// The field is spelled _accelearateRating, but the property and notification name is
-        /// AccelerateRating.
-        /// </summary>
-        private int _accelearateRating;
+        private int _accelerateRating;
         public int AccelerateRating
         {
-            get { return _accelearateRating; }
-            set { Set(() => AccelerateRating, ref _accelearateRating, value); }
+            get { return _accelerateRating; }
+            set { Set(() => AccelerateRating, ref _accelerateRating, value); }
         }
         private string _countryCode;
 

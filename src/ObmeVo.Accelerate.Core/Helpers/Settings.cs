@@ -59,7 +59,7 @@ namespace ObmeVo.Accelerate.Core.Helpers
         /// <summary>
         /// The user can create job setting key
         /// </summary>
-        private const string JobCreation = "settings_JobCreation";
+        private const string JobCreationKey = "settings_JobCreation";
 
         /// <summary>
         /// The user email key
@@ -69,7 +69,7 @@ namespace ObmeVo.Accelerate.Core.Helpers
         /// <summary>
         /// The user can access job setting key
         /// </summary>
-        private const string Access = "settings_CanAccess";
+        private const string AccessKey = "settings_CanAccess";
 
         /// <summary>
         /// The user country setting key
@@ -347,12 +347,12 @@ namespace ObmeVo.Accelerate.Core.Helpers
             {
                 // When nothing has been stored yet, job creation is off, because the default is
                 // false.
-                return AppSettings.GetValueOrDefault(JobCreation, JobCreationDefault);
+                return AppSettings.GetValueOrDefault(JobCreationKey, JobCreationDefault);
             }
 
             set
             {
-                AppSettings.AddOrUpdateValue(JobCreation, value);
+                AppSettings.AddOrUpdateValue(JobCreationKey, value);
             }
         }
 
@@ -368,12 +368,12 @@ namespace ObmeVo.Accelerate.Core.Helpers
             {
                 // When nothing has been stored yet, job access is off, because the default is
                 // false.
-                return AppSettings.GetValueOrDefault(Access, AccessDefault);
+                return AppSettings.GetValueOrDefault(AccessKey, AccessDefault);
             }
 
             set
             {
-                AppSettings.AddOrUpdateValue(Access, value);
+                AppSettings.AddOrUpdateValue(AccessKey, value);
             }
         }
 

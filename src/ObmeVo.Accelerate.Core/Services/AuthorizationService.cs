@@ -26,8 +26,7 @@ namespace ObmeVo.Accelerate.Core.Services
         {
             var serviceUrl = string.Format("{0}/Authorization", _accelerateServiceBaseUrl);
 
-            var user = await _restClientHelper.Get<User>(serviceUrl, true);
-           return user;
+            return await _restClientHelper.Get<User>(serviceUrl, true);
         }
 
 

@@ -28,9 +28,7 @@ namespace ObmeVo.Accelerate.Core.Services
             string uri = string.Format("{0}/Feedback/SaveFeedback", this._accelerateServiceBaseUrl);
             // Posts the request to SaveFeedback and returns the helper's result unchanged. The
             // true argument is passed to Post as in the other services.
-            var response = await this._restClientHelper.Post<OperationResponse>(uri, request, true);
-
-            return response;
+            return await this._restClientHelper.Post<OperationResponse>(uri, request, true);
         }
 
         #endregion

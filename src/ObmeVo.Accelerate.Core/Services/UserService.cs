@@ -31,11 +31,10 @@ namespace ObmeVo.Accelerate.Core.Services
         {
             // The path is appended to the service base URL with a slash, so the base URL is
             // expected to have no trailing slash.
-            var getUserProfile = string.Format("{0}/user/getuserprofile", this._accelerateServiceBaseUrl);
+            var serviceUrl = string.Format("{0}/user/getuserprofile", this._accelerateServiceBaseUrl);
             // The true flag is passed on every call in this service; its meaning lies in the REST
             // helper, and all three calls keep it the same.
-            var userProfile = await this._restClientHelper.Get<UserProfile>(getUserProfile, true);
-            return userProfile;
+            return await this._restClientHelper.Get<UserProfile>(serviceUrl, true);
         }
 
         /// <summary>
@@ -47,11 +46,10 @@ namespace ObmeVo.Accelerate.Core.Services
         {
             // Adding an interest posts the whole user profile, not a single item, so the caller
             // must fill the profile with the interest to add.
-            var addSkills = string.Format("{0}/user/AddInterest", this._accelerateServiceBaseUrl);
+            var serviceUrl = string.Format("{0}/user/AddInterest", this._accelerateServiceBaseUrl);
             // The response is returned unchanged; a failed add is reported through the operation
             // response or the helper, not thrown here.
-            var operationResponse = await this._restClientHelper.Post<OperationResponse>(addSkills, userProfile, true);
-            return operationResponse;
+            return await this._restClientHelper.Post<OperationResponse>(serviceUrl, userProfile, true);
         }
 
         /// <summary>
@@ -63,11 +61,10 @@ namespace ObmeVo.Accelerate.Core.Services
         {
             // Deleting posts only the single JobDomainTech entry, unlike the add call, which sends
             // the whole profile.
-            var deleteSkills = string.Format("{0}/user/DeleteInterest", this._accelerateServiceBaseUrl);
+            var serviceUrl = string.Format("{0}/user/DeleteInterest", this._accelerateServiceBaseUrl);
             // The delete goes out as a POST, so the route and verb must match what the back-end
             // service expects.
-            var operationResponse = await this._restClientHelper.Post<OperationResponse>(deleteSkills, jobDomainTech, true);
-            return operationResponse;
+            return await this._restClientHelper.Post<OperationResponse>(serviceUrl, jobDomainTech, true);
         }
     }
 }

@@ -153,11 +153,8 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 // the API even if the caller passed false.
                 if (forceDataRefresh)
                 {
-                    // Get the user details from API.
-                    var userProfile = await _authorizationService.Get();
-
-                    // Save the user details to the user profile.
-                    UserProfile = userProfile;
+                    // Get the user details from API and save them to the user profile.
+                    UserProfile = await _authorizationService.Get();
 
                     // Update Settings with user profile details.
                     Core.Helpers.Settings.Email = UserProfile.EmailId;
@@ -257,13 +254,11 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 // Reset in the finally so a failed sign-in does not leave the command disabled.
                 IsLoadingAuthenticationToken = true;
 
-                // Get auth token using active directory auth helper
-                var authToken = await AuthenticationHelper.AcquireTokenAsync("<client-id>",
+                // Get auth token using active directory auth helper. Only replaced on success; if
+                // acquisition throws, the previous token stays.
+                AuthenticationToken = await AuthenticationHelper.AcquireTokenAsync("<client-id>",
                     "https://accelerate-api.example/accelerate/api/api/",
                     "http://accelerate-app.example/redirecturi", PlatformParameters);
-
-                // Only replaced on success; if acquisition throws, the previous token stays.
-                AuthenticationToken = authToken;
             }
             finally
             {

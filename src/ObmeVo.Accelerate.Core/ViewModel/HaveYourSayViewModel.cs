@@ -58,10 +58,10 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         /// <param name="logger">The logger.</param>
         /// <param name="navigationService">The navigation service.</param>
         /// <param name="authorizationService">The authorization service.</param>
-        public HaveYourSayViewModel(ILogger logger, GalaSoft.MvvmLight.Views.INavigationService navigationService, IAuthorizationService authorizationService, IFeedbackService _feedbackService)
+        public HaveYourSayViewModel(ILogger logger, GalaSoft.MvvmLight.Views.INavigationService navigationService, IAuthorizationService authorizationService, IFeedbackService feedbackService)
             : base(logger, navigationService, authorizationService)
         {
-            this._feedbackService = _feedbackService;
+            this._feedbackService = feedbackService;
         }
 
         /// <summary>
@@ -100,9 +100,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             // message instead.
             if (IsOperationInProgress)
             {
-                var msg = "Please wait, Previous operation in progress...";
-
-                NotifyUserWithMessage(msg, string.Empty, DialogMode.Info);
+                NotifyUserWithMessage("Please wait, Previous operation in progress...", string.Empty, DialogMode.Info);
             }
             else
             {
@@ -135,9 +133,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             // been refreshed.
             if (IsOperationInProgress)
             {
-                var msg = "Please wait, Previous operation in progress...";
-
-                await NotifyUserWithMessage(msg, string.Empty, DialogMode.Info);
+                await NotifyUserWithMessage("Please wait, Previous operation in progress...", string.Empty, DialogMode.Info);
                 return;
             }
 
@@ -178,7 +174,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 var msg = "";
                 // A ResponseCode of 1 means success; for any other code the service's own message
                 // is shown.
-                if (response.ResponseCode == 1)
+                if (response.ResponseCode == Constants.ResponseStatus.Success)
                     msg = "Thank you, Feedback submitted succesfully.";
                 else
                     msg = response.Message;
@@ -200,7 +196,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             }
             // The form is reset only after a success and after the progress flag is cleared;
             // otherwise Reset would see the operation as still running and refuse.
-            if (response?.ResponseCode == 1)
+            if (response?.ResponseCode == Constants.ResponseStatus.Success)
             {
                 Reset();
             }

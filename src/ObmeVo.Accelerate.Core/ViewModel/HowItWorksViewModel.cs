@@ -30,7 +30,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         /// <summary>
         /// The feedback service parameter is accepted but not stored or used.
         /// </summary>
-        public HowItWorksViewModel(ILogger logger, INavigationService navigationService, IAuthorizationService authorizationService, IFeedbackService _feedbackService)
+        public HowItWorksViewModel(ILogger logger, INavigationService navigationService, IAuthorizationService authorizationService, IFeedbackService feedbackService)
             : base(logger, navigationService, authorizationService)
         {
            

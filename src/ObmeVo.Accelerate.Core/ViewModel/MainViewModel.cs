@@ -41,31 +41,31 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             // unlisted value, including 8, 0 or a negative number, goes to Main.
             switch (position)
             {
-                case 1:
+                case Constants.NavigationMenuIndexKeys.AllWork:
                     _navigationService.NavigateTo("WorkSearchActivity");
                     break;
-                case 2:
+                case Constants.NavigationMenuIndexKeys.WorkCreatedByMe:
                     _navigationService.NavigateTo("WorkCreatedByMeActivity");
                     break;
-                case 3:
+                case Constants.NavigationMenuIndexKeys.PostNewWork:
                     _navigationService.NavigateTo("PostWorkActivity");
                     break;
-                case 4:
+                case Constants.NavigationMenuIndexKeys.Skills:
                     _navigationService.NavigateTo("Skills");
                     break;
-                case 7:
+                case Constants.NavigationMenuIndexKeys.MarketPlace:
                     _navigationService.NavigateTo("MarketPlace");
                     break;
-                case 5:
+                case Constants.NavigationMenuIndexKeys.HaveYourSay:
                     _navigationService.NavigateTo("HaveYourSay");
                     break;
-                case 9:
+                case Constants.NavigationMenuIndexKeys.LegalInformation:
                     _navigationService.NavigateTo("LegalInformationActvity");
                     break;
-                case 6:
+                case Constants.NavigationMenuIndexKeys.HowItWorks:
                     _navigationService.NavigateTo("HowItWorksActivity");
                     break;
-                case 10:
+                case Constants.NavigationMenuIndexKeys.WorkApplied:
                     _navigationService.NavigateTo("WorkAppliedActivity");
                     break;
                 default:
@@ -79,15 +79,15 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         /// <summary>
         /// Navigates to notification.
         /// </summary>
-        /// <param name="usernotification">The usernotification.</param>
-        public void NavigateToNotification(ObservableCollection<UserNotificationLite> usernotification)
+        /// <param name="userNotifications">The user notifications.</param>
+        public void NavigateToNotification(ObservableCollection<UserNotificationLite> userNotifications)
         {
             // With a null or empty collection, nothing happens and the user stays on the current
             // page.
-            if (usernotification != null && usernotification.Count > 0)
+            if (userNotifications != null && userNotifications.Count > 0)
             {
                 // The collection is passed to the notification page as the navigation parameter.
-                _navigationService.NavigateTo("UserNotificationActivity", usernotification);
+                _navigationService.NavigateTo("UserNotificationActivity", userNotifications);
             }
         }
 

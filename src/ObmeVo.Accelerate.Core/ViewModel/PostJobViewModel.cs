@@ -210,7 +210,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 creationStatusSent = false;
                 // A response code of 1 means success. Any other code shows the service's own
                 // message.
-                string userMessage = response.ResponseCode == 1 ? $"Its done! Work is sucessfully posted with ID: {response.JobId}" : response.Message;
+                string userMessage = response.ResponseCode == Constants.ResponseStatus.Success ? $"Its done! Work is sucessfully posted with ID: {response.JobId}" : response.Message;
                 await NotifyUserWithMessage(userMessage, "");
             }
             catch (Exception)
@@ -226,7 +226,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             }
             // Reset runs after finally, once JobPostInProgress is false again, so its in-progress
             // guard does not block it. Only a successful post clears the form.
-            if (response?.ResponseCode == 1)
+            if (response?.ResponseCode == Constants.ResponseStatus.Success)
             {
                 Reset();
             }

@@ -10,7 +10,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         /// Page size used when a caller does not set one, so each search request asks for 20
         /// records.
         /// </summary>
-        private int _numberOfRecords = 20;
+        private int _numberOfRecords = Constants.GeneralKeys.RecyclerPageSize;
 
         public int NumberOfRecords
         {
@@ -73,13 +73,13 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         /// </summary>
         private System.Collections.Generic.List<SearchFilter> RemoveUnSelectedFilters(ObservableCollection<SearchFilter> searchFilters)
         {
-            System.Collections.Generic.List<SearchFilter> tempFilters = new System.Collections.Generic.List<SearchFilter>();
+            System.Collections.Generic.List<SearchFilter> selectedFilters = new System.Collections.Generic.List<SearchFilter>();
             foreach (SearchFilter item in searchFilters)
             {
                 SearchFilter filterToAdd = item.Clone();
                 if (item.FilterValues != null && item.FilterValues.Any(s => s.IsSelected == true))
                 {
-                    tempFilters.Add(filterToAdd);
+                    selectedFilters.Add(filterToAdd);
                     if (item.FilterValues != null && item.FilterValues.Count > 0)
                     {
                         filterToAdd.FilterValues = item.FilterValues.Where(c => c.IsSelected == true).ToList();
@@ -87,7 +87,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 }
             }
 
-            return tempFilters;
+            return selectedFilters;
         }
     }
 }

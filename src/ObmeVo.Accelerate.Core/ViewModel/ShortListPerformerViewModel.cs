@@ -133,11 +133,11 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             {
                 return this._saveShortListPerformerCommand
                     ?? (this._saveShortListPerformerCommand = new RelayCommand<JobDetailLite>(
-                        async jobDetailList =>
+                        async jobDetails =>
                         {
-                            await this.SaveShortlistPerformer(jobDetailList);
+                            await this.SaveShortlistPerformer(jobDetails);
                         },
-                        jobDetailList =>
+                        jobDetails =>
                         {
                             return !IsSavingPerformer;
                         }));
@@ -210,8 +210,8 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         {
             if (!this.IsDirty)
             {
-                NotificationMessage<string> emailSentMessage = new NotificationMessage<string>("SHORTLIST_BACK_WITH_NO_DATA_CHANGE", "SHORTLIST_BACK_WITH_NO_DATA_CHANGE");
-                Messenger.Default.Send<NotificationMessage<string>>(emailSentMessage);
+                NotificationMessage<string> noDataChangeMessage = new NotificationMessage<string>("SHORTLIST_BACK_WITH_NO_DATA_CHANGE", "SHORTLIST_BACK_WITH_NO_DATA_CHANGE");
+                Messenger.Default.Send<NotificationMessage<string>>(noDataChangeMessage);
             }
 
             this._navigationService.GoBack();

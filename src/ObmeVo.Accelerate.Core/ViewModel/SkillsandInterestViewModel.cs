@@ -50,8 +50,8 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         protected override void SetServicePlatformParameters(IPlatformParameters platformParameters)
         {
             base.SetServicePlatformParameters(platformParameters);
-            ((BaseService)(object)jobservice).PlatformParameters = platformParameters;
-            ((BaseService)(object)userService).PlatformParameters = platformParameters;
+            ((BaseService)jobservice).PlatformParameters = platformParameters;
+            ((BaseService)userService).PlatformParameters = platformParameters;
         }
 
         public ReadOnlyObservableCollection<JobDomainTech> SkillList { get; set; }

@@ -48,7 +48,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         protected override void SetServicePlatformParameters(Microsoft.IdentityModel.Clients.ActiveDirectory.IPlatformParameters platformParameters)
         {
             base.SetServicePlatformParameters(platformParameters);
-            ((BaseService)(object)_jobService).PlatformParameters = platformParameters;
+            ((BaseService)_jobService).PlatformParameters = platformParameters;
         }
 
 
@@ -188,10 +188,10 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 {
                     OperationResponse response = await _jobService.DeleteNotification(usernotifcationlite);
                     NotifyView("", "", DialogMode.Close);
-                    Message = (response.ResponseCode == 1) ? "User notification deleted successfully." : "User notification delete failed.";
+                    Message = (response.ResponseCode == Constants.ResponseStatus.Success) ? "User notification deleted successfully." : "User notification delete failed.";
                     // A response code of 1 is the only value treated as success; any other code
                     // keeps the item and reports failure.
-                    if (response.ResponseCode == 1)
+                    if (response.ResponseCode == Constants.ResponseStatus.Success)
                         UserNotifocationLite.Remove(usernotifcationlite);
                     NotifyView(Message, "", DialogMode.Normal);
                     // Cleared on the normal path so the finally block does not send a second close

@@ -51,14 +51,14 @@ namespace ObmeVo.Accelerate.Core.ViewModel
 		/// Rules accumulate per key in insertion order; adding the same rule twice reports its
 		/// message twice.
 		/// </summary>
-		protected void AddRule(string check, Func<bool> ShouldBe, string errorMsg)
+		protected void AddRule(string propertyName, Func<bool> ShouldBe, string errorMsg)
 		{
-			if (!validationRule.ContainsKey(check))
+			if (!validationRule.ContainsKey(propertyName))
 			{
-				validationRule[check] = new List<Tuple<Func<bool>, string>>();
+				validationRule[propertyName] = new List<Tuple<Func<bool>, string>>();
 			}
 
-			validationRule[check].Add(new Tuple<Func<bool>, string>(ShouldBe, errorMsg));
+			validationRule[propertyName].Add(new Tuple<Func<bool>, string>(ShouldBe, errorMsg));
 		}
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
 		{
 			// A single null entry, not an empty list, signals the view to clear that property's
 			// error display.
-			var empty = new List<string> { (string)null };
+			var empty = new List<string> { null };
 			// Fire all values now.
 			foreach (var key in validationRule.Keys.Distinct())
 			{
