@@ -41,7 +41,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
         protected override void SetPlatformParametersOnViewModel()
         {
-            _CopyrightsViewModel.PlatformParameters = new PlatformParameters(((Activity)this));
+            _CopyrightsViewModel.PlatformParameters = new PlatformParameters(this);
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)

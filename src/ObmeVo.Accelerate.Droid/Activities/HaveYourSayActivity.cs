@@ -98,10 +98,10 @@ namespace ObmeVo.Accelerate.Droid.Activities
                     // the span never appears on screen.
                     stringBuilder.SetSpan(new ImageSpan(AppCompatActivityBase.CurrentActivity, Resource.Drawable.smile), stringBuilder.Length() - 1, stringBuilder.Length(), 0);
 
-                    Android.Support.Design.Widget.Snackbar val =  Android.Support.Design.Widget.Snackbar.Make(FindViewById<View>(Android.Resource.Id.Content), message, Snackbar.LengthLong);
-                    val.View.SetBackgroundColor(Android.Graphics.Color.LightGreen);
-                    val.View.FindViewById<TextView>(Resource.Id.snackbar_text).SetTextColor(Android.Graphics.Color.Black);
-                    val.Show();
+                    Android.Support.Design.Widget.Snackbar snackbar =  Android.Support.Design.Widget.Snackbar.Make(FindViewById<View>(Android.Resource.Id.Content), message, Snackbar.LengthLong);
+                    snackbar.View.SetBackgroundColor(Android.Graphics.Color.LightGreen);
+                    snackbar.View.FindViewById<TextView>(Resource.Id.snackbar_text).SetTextColor(Android.Graphics.Color.Black);
+                    snackbar.Show();
                     break;
 
                 case DialogMode.PROGRESS:

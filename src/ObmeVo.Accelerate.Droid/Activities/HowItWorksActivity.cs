@@ -21,7 +21,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         /// True while the first image is showing; each tap swaps between the two images and flips
         /// this flag.
         /// </summary>
-        private bool WhichImage = true;
+        private bool _isFirstImageShown = true;
 
 
         public HowItWorksViewModel HowItWorksViewModel
@@ -43,20 +43,20 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             base.OnCreate(savedInstanceState);
             IMGHowItWorks = FindViewById<ImageView>(Resource.Id.IMGHowItWorks);
-            IMGHowItWorks.Click += Performer_Click;
+            IMGHowItWorks.Click += IMGHowItWorks_Click;
         }
 
-        private void Performer_Click(object sender, EventArgs e)
+        private void IMGHowItWorks_Click(object sender, EventArgs e)
         {
-            if (WhichImage)
+            if (_isFirstImageShown)
             {
                 IMGHowItWorks.SetImageResource(Resource.Drawable.HomeTwo);
-                WhichImage = false;
+                _isFirstImageShown = false;
             }
             else
             {
                 IMGHowItWorks.SetImageResource(Resource.Drawable.HomeOne);
-                WhichImage = true;
+                _isFirstImageShown = true;
             }
         }
 

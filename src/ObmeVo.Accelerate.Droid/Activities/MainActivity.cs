@@ -100,35 +100,35 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 switch (e.MenuItem.ItemId)
                 {
                     case Resource.Id.home_Menu:
-                        ListItemClicked(1);
+                        ListItemClicked(Constants.NavigationMenuIndexKeys.AllWork);
                         break;
 
                     case Resource.Id.defaultSchedule_Menu:
-                        ListItemClicked(4);
+                        ListItemClicked(Constants.NavigationMenuIndexKeys.Skills);
                         break;
 
                     case Resource.Id.haveyoursay_Menu:
-                        ListItemClicked(5);
+                        ListItemClicked(Constants.NavigationMenuIndexKeys.HaveYourSay);
                         break;
 
                     case Resource.Id.apppinstructions_Menu:
-                        ListItemClicked(6);
+                        ListItemClicked(Constants.NavigationMenuIndexKeys.HowItWorks);
                         break;
 
                     case Resource.Id.workflow_Menu:
-                        ListItemClicked(2);
+                        ListItemClicked(Constants.NavigationMenuIndexKeys.WorkCreatedByMe);
                         break;
 
                     case Resource.Id.marketPlace_Menu:
-                        ListItemClicked(7);
+                        ListItemClicked(Constants.NavigationMenuIndexKeys.MarketPlace);
                         break;
 
                     case Resource.Id.activityDashboard_Menu:
-                        ListItemClicked(9);
+                        ListItemClicked(Constants.NavigationMenuIndexKeys.LegalInformation);
                         break;
 
                     case Resource.Id.howItWorks_Menu:
-                        ListItemClicked(10);
+                        ListItemClicked(Constants.NavigationMenuIndexKeys.WorkApplied);
                         break;
                         
                     default:
@@ -142,17 +142,17 @@ namespace ObmeVo.Accelerate.Droid.Activities
             // navigated.
             if (savedInstanceState == null)
             {
-                ListItemClicked(0);
+                ListItemClicked(Constants.NavigationMenuIndexKeys.Home);
             }
         }
 
         void btnAllWorks_Click(object sender, System.EventArgs e)
         {
-            MainViewModel.Navigate(1);
+            MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.AllWork);
         }
         void btnPostWork_Click(object sender, System.EventArgs e)
         {
-            MainViewModel.Navigate(3);
+            MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.PostNewWork);
         }
 
         /// <summary>
@@ -206,41 +206,39 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
                 // UserProfile and EmpName must already be loaded, because this reads them without
                 // a null check.
-                string[] temp = MainViewModel.UserProfile.EmpName.Trim().Split(' ');
-                // The variable names are swapped relative to the ids: HomeMenu holds the market
-                // place item and MarketPlace holds the workflow item.
-                var HomeMenu = NavigationView.Menu.FindItem(Resource.Id.marketPlace_Menu);
-                var MarketPlace = NavigationView.Menu.FindItem(Resource.Id.workflow_Menu);
-                if(MarketPlace != null)
+                string[] nameParts = MainViewModel.UserProfile.EmpName.Trim().Split(' ');
+                var marketPlaceMenuItem = NavigationView.Menu.FindItem(Resource.Id.marketPlace_Menu);
+                var workCreatedByMeMenuItem = NavigationView.Menu.FindItem(Resource.Id.workflow_Menu);
+                if(workCreatedByMeMenuItem != null)
                 {
                     if (MainViewModel.UserProfile.JobCreation)
                     {
-                        MarketPlace.SetVisible(true);
+                        workCreatedByMeMenuItem.SetVisible(true);
                       
                     }
                     else
                     {
-                        MarketPlace.SetVisible(false);
+                        workCreatedByMeMenuItem.SetVisible(false);
                     }
                 }
 
-                if (HomeMenu != null)
+                if (marketPlaceMenuItem != null)
                 {
                     if (MainViewModel.UserProfile.JobCreation)
                     {
                         btnPostWork.Visibility = ViewStates.Visible;
-                        HomeMenu.SetVisible(true);
+                        marketPlaceMenuItem.SetVisible(true);
                        
                     }
                     else
                     {
                         btnPostWork.Visibility = ViewStates.Invisible; 
-                        HomeMenu.SetVisible(false);
+                        marketPlaceMenuItem.SetVisible(false);
                     }
                 }
                 // Only the first word of the trimmed name is shown; "Ann Lee" gives "Welcome,
                 // Ann!".
-                FindViewById<TextView>(Resource.Id.text_Welcome).Text = "Welcome, " + temp[0].ToString() + "!";
+                FindViewById<TextView>(Resource.Id.text_Welcome).Text = "Welcome, " + nameParts[0] + "!";
             }
         }
 
@@ -260,7 +258,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                     {
                         // Picasso fetches the photo through this OkHttp client, so the interceptor
                         // adds the bearer token to that request.
-                        PicassioInterceptor hook = new PicassioInterceptor(MainViewModel.AuthenticationToken);
+                        PicassoInterceptor hook = new PicassoInterceptor(MainViewModel.AuthenticationToken);
                         client.Interceptors().Add(hook);
 
                         OkHttpDownloader downloader = new OkHttpDownloader(client);
@@ -288,9 +286,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 var headerView = NavigationView.GetHeaderView(0);
                 var userName = headerView.FindViewById<TextView>(Resource.Id.userName);
 
-                string[] temp = MainViewModel.UserProfile.EmpName.Trim().Split(' ');
+                string[] nameParts = MainViewModel.UserProfile.EmpName.Trim().Split(' ');
 
-                userName.Text = temp[0].ToString();
+                userName.Text = nameParts[0];
                 headerView.FindViewById<TextView>(Resource.Id.userDepartment).Text = MainViewModel.UserProfile.Department;
 
                 //changing the Location field first letter to UpperCase
@@ -309,32 +307,32 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             switch (position)
             {
-                case 1:
-                    MainViewModel.Navigate(1);
+                case Constants.NavigationMenuIndexKeys.AllWork:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.AllWork);
                     break;
-                case 2:
-                    MainViewModel.Navigate(2);
+                case Constants.NavigationMenuIndexKeys.WorkCreatedByMe:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.WorkCreatedByMe);
                     break;
-                case 3:
-                    MainViewModel.Navigate(3);
+                case Constants.NavigationMenuIndexKeys.PostNewWork:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.PostNewWork);
                     break;
-                case 4:
-                    MainViewModel.Navigate(4);
+                case Constants.NavigationMenuIndexKeys.Skills:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.Skills);
                     break;
-                case 7:
-                    MainViewModel.Navigate(7);
+                case Constants.NavigationMenuIndexKeys.MarketPlace:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.MarketPlace);
                     break;
-                case 5:
-                    MainViewModel.Navigate(5);
+                case Constants.NavigationMenuIndexKeys.HaveYourSay:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.HaveYourSay);
                     break;
-                case 6:
-                    MainViewModel.Navigate(6);
+                case Constants.NavigationMenuIndexKeys.HowItWorks:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.HowItWorks);
                     break;
-                case 9:
-                    MainViewModel.Navigate(9);
+                case Constants.NavigationMenuIndexKeys.LegalInformation:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.LegalInformation);
                     break;
-                case 10:
-                    MainViewModel.Navigate(10);
+                case Constants.NavigationMenuIndexKeys.WorkApplied:
+                    MainViewModel.Navigate(Constants.NavigationMenuIndexKeys.WorkApplied);
                     break;
                 default:
                     break;
@@ -417,47 +415,47 @@ namespace ObmeVo.Accelerate.Droid.Activities
             if (item != null)
             {
                 MenuItemCompat.SetActionView(item, Resource.Layout.RelativeLayoutTitleBar);
-                RelativeLayout notifCount = (RelativeLayout)MenuItemCompat.GetActionView(item);
+                RelativeLayout notificationLayout = (RelativeLayout)MenuItemCompat.GetActionView(item);
 
-                ImageView iv = (ImageView)notifCount.FindViewById(Resource.Id.imageviewnotification);
+                ImageView iv = (ImageView)notificationLayout.FindViewById(Resource.Id.imageviewnotification);
                 // Removing before adding keeps one click handler even when the menu is built more
                 // than once.
                 iv.Click -= OnClickImageviewnotification;
                 iv.Click += OnClickImageviewnotification;
 
 
-                textviewnotification = (TextView)notifCount.FindViewById(Resource.Id.textviewnotification);
+                textviewnotification = (TextView)notificationLayout.FindViewById(Resource.Id.textviewnotification);
                 // The badge stays hidden until notifications have loaded.
                 textviewnotification.Visibility = ViewStates.Invisible;
             }
 
             // The same visibility rule as in BindContent is applied here, because the menu can be
             // built before or after the statistics arrive.
-            var HomeMenu = NavigationView.Menu.FindItem(Resource.Id.marketPlace_Menu);
-            var MarketPlace = NavigationView.Menu.FindItem(Resource.Id.workflow_Menu);
-            if (HomeMenu != null)
+            var marketPlaceMenuItem = NavigationView.Menu.FindItem(Resource.Id.marketPlace_Menu);
+            var workCreatedByMeMenuItem = NavigationView.Menu.FindItem(Resource.Id.workflow_Menu);
+            if (marketPlaceMenuItem != null)
             {
                 if (MainViewModel.UserProfile.JobCreation)
                 {
-                    HomeMenu.SetVisible(true); 
+                    marketPlaceMenuItem.SetVisible(true); 
 
                 }
                 else
                 {
-                    HomeMenu.SetVisible(false);
+                    marketPlaceMenuItem.SetVisible(false);
                 }
             }
 
-            if (MarketPlace != null)
+            if (workCreatedByMeMenuItem != null)
             {
                 if (MainViewModel.UserProfile.JobCreation)
                 {
-                    MarketPlace.SetVisible(true);
+                    workCreatedByMeMenuItem.SetVisible(true);
 
                 }
                 else
                 {
-                    MarketPlace.SetVisible(false);
+                    workCreatedByMeMenuItem.SetVisible(false);
                 }
             }
 
@@ -465,11 +463,11 @@ namespace ObmeVo.Accelerate.Droid.Activities
         }
     }
 
-    public class PicassioInterceptor : Java.Lang.Object, IInterceptor
+    public class PicassoInterceptor : Java.Lang.Object, IInterceptor
     {
         string _authToken = string.Empty;
 
-        public PicassioInterceptor(string authToken)
+        public PicassoInterceptor(string authToken)
         {
             _authToken = authToken;
         }
@@ -478,10 +476,10 @@ namespace ObmeVo.Accelerate.Droid.Activities
         /// Adds a bearer Authorization header to every request that passes through the chain, with
         /// the token captured when the interceptor was made.
         /// </summary>
-        public Response Intercept(IInterceptorChain p0)
+        public Response Intercept(IInterceptorChain chain)
         {
-            Request newRequest = p0.Request().NewBuilder().AddHeader("Authorization", string.Format(CultureInfo.InvariantCulture, "Bearer {0}", _authToken)).Build();
-            return p0.Proceed(newRequest);
+            Request newRequest = chain.Request().NewBuilder().AddHeader("Authorization", string.Format(CultureInfo.InvariantCulture, "Bearer {0}", _authToken)).Build();
+            return chain.Proceed(newRequest);
         }
     }
 }

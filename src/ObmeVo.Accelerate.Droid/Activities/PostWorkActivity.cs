@@ -113,8 +113,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                     await SimpleIoc.Default.GetInstance<IDialogService<View>>().ShowMessageBox(CurrentView, "", msg);
                     break;
                 case DialogMode.OkCancel:
-                    var result = await SimpleIoc.Default.GetInstance<IDialogService<View>>().ShowDeclaration(CurrentView, Resource.String.declarationtitle, Resource.String.declarationcontent);
-                    return result;
+                    return await SimpleIoc.Default.GetInstance<IDialogService<View>>().ShowDeclaration(CurrentView, Resource.String.declarationtitle, Resource.String.declarationcontent);
                 case DialogMode.Progress:
                     // The dialog is kept so DisposeProgress can dismiss it. A second Progress
                     // before DisposeProgress overwrites the reference, and only the latest dialog
@@ -246,9 +245,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
             filterItem.OnClose += FilterItem_OnClose;
             // Only the text after the last '|' is shown, for example "A|B|C" shows "C". A name
             // without '|' is shown whole.
-            var before = skill.Name.Split('|').Last();
+            var skillName = skill.Name.Split('|').Last();
 
-            filterItem.Text = before;
+            filterItem.Text = skillName;
             filterItem.Tag = skill.ToJavaObject();
             var ctls = GetSkillControls(skill.Type);
             ctls.Item2.AddView(filterItem);
@@ -422,11 +421,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
             // A click requests focus so the autocomplete list can open when the field is tapped.
             autoComplete.Click += (s, e) => { autoComplete.RequestFocus(); };
 
-            EventHandler dd_wcat = this.setupDropdown(PostJobViewModel.WorkCategoryList, tvWorkCat, (a) => PostJobViewModel.WorkCategory = a, a => a.JobCategoryName, "");
-            btnWorkCatDatePicker.Click += dd_wcat;
+            btnWorkCatDatePicker.Click += this.setupDropdown(PostJobViewModel.WorkCategoryList, tvWorkCat, (a) => PostJobViewModel.WorkCategory = a, a => a.JobCategoryName, "");
 
-            EventHandler dd_in = this.setupDropdown(PostJobViewModel.InitiativeList, tvInitiative, (a) => PostJobViewModel.Initiative = a, a => a.JobInitiativeName, "");
-            btnInitiativeDatePicker.Click += dd_in;
+            btnInitiativeDatePicker.Click += this.setupDropdown(PostJobViewModel.InitiativeList, tvInitiative, (a) => PostJobViewModel.Initiative = a, a => a.JobInitiativeName, "");
 
             FindViewById<EditText>(Resource.Id.etTitle).RequestFocus();
 

@@ -141,13 +141,13 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 var AppServiceCount = ShortlistPerformerViewModel.ShortlistJobDetail.Applicants.Count(x => x.UserType == Contracts.Entities.UserType.AppServiceProvider && x.IsSelected);
                 if (AppServiceCount > 0)
                 {
-                    // The value set by the Approve click (31) or the Reject click (32) is still on
-                    // the job detail when the save finishes, so it picks the matching toast.
-                    if (ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed == 31)
+                    // The value set by the Approve click or the Reject click is still on the job
+                    // detail when the save finishes, so it picks the matching toast.
+                    if (ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed == Constants.ApplicationStatus.Approved)
                     {
                         ShowToastMessage(GetString(Resource.String.ApproveProcess_Title));
                     }
-                    else if (ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed == 32)
+                    else if (ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed == Constants.ApplicationStatus.Rejected)
                     {
                         ShowToastMessage(GetString(Resource.String.RejectProcess_Title));
                     }
@@ -233,9 +233,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
         private void BtnReject_Click(object sender, EventArgs e)
         {
-            // 32 marks a rejection. The save completion handler reads it to choose the reject
-            // toast.
-            ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed = 32;
+            // The save completion handler reads this to choose the reject toast.
+            ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed = Constants.ApplicationStatus.Rejected;
             var progress = new ProgressDialog(this);
             progress.SetMessage(GetString(Resource.String.RejectProgress));
             progress.SetProgressStyle(ProgressDialogStyle.Spinner);
@@ -251,9 +250,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
         private void BtnApprove_Click(object sender, EventArgs e)
         {
-            // 31 marks an approval. The save completion handler reads it to choose the approve
-            // toast.
-            ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed = 31;
+            // The save completion handler reads this to choose the approve toast.
+            ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed = Constants.ApplicationStatus.Approved;
             var progress = new ProgressDialog(this);
             progress.SetMessage(GetString(Resource.String.ApproveProgress));
             progress.SetProgressStyle(ProgressDialogStyle.Spinner);
@@ -267,13 +265,12 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
         private void ShowToastMessage(string msg)
         {
-            // Duration 0 is Snackbar's short length. The snackbar is anchored on the content root
-            // so it shows over the whole screen.
-            Snackbar snack = Snackbar.Make(FindViewById(Android.Resource.Id.Content), msg, 0);
+            // The snackbar is anchored on the content root so it shows over the whole screen.
+            Snackbar snack = Snackbar.Make(FindViewById(Android.Resource.Id.Content), msg, Snackbar.LengthLong);
             snack.View.SetBackgroundColor(Color.LightGreen);
             // This reaches the text view inside the snackbar's layout so the text can be made
             // black on the light green background.
-            TextView tv = (TextView)snack.View.FindViewById<TextView>(Android.Support.Design.Resource.Id.snackbar_text);
+            TextView tv = snack.View.FindViewById<TextView>(Android.Support.Design.Resource.Id.snackbar_text);
             tv.SetTextColor(Color.Black);
             snack.Show();
         }
@@ -281,7 +278,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
         private void BtnFreeze_Click(object sender, EventArgs e)
         {
-            ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed = 31;
+            ShortlistPerformerViewModel.ShortlistJobDetail.ActionPerformed = Constants.ApplicationStatus.Approved;
             var progress = new ProgressDialog(this);
             progress.SetMessage(GetString(Resource.String.FreezeProgress));
             progress.SetProgressStyle(ProgressDialogStyle.Spinner);
@@ -297,9 +294,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
                     {
                         ShortlistPerformerViewModel.FreezeJobCommand.CanExecuteChanged -= frozen;
                         progress.Cancel();
-                        Snackbar snack = Snackbar.Make(FindViewById(Android.Resource.Id.Content), GetString(Resource.String.FreezeCompleted), 0);
+                        Snackbar snack = Snackbar.Make(FindViewById(Android.Resource.Id.Content), GetString(Resource.String.FreezeCompleted), Snackbar.LengthLong);
                         snack.View.SetBackgroundColor(Color.LightGreen);
-                        TextView tv = (TextView)snack.View.FindViewById<TextView>(Android.Support.Design.Resource.Id.snackbar_text);
+                        TextView tv = snack.View.FindViewById<TextView>(Android.Support.Design.Resource.Id.snackbar_text);
                         tv.SetTextColor(Color.Black);
                         snack.Show();
                     }

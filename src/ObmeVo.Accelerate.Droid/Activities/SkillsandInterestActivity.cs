@@ -35,7 +35,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         /// sends, and they are re-shown after a view model refresh that did not save.
         /// </summary>
         private readonly List<JobDomainTech> newSkills = new List<JobDomainTech>();
-        private LinearLayout mLinearLayout;
+        private LinearLayout allSkillsLayout;
         private ImageButton ibtoggle;
 
         private AutoCompleteAdapter<JobDomainTech> actAdapter;
@@ -44,7 +44,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         private CloseableItemList closeableDomList;
         private CloseableItemList closeableOthersList;
 
-        private TextView txtAllSkilslLbl;
+        private TextView txtAllSkillsLbl;
         private TextView txtTechSkillLbl;
         private TextView txtDomainSkillLbl;
         private TextView txtOthersSkillLbl;
@@ -67,7 +67,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             base.OnCreate(savedInstanceState);
 
-            txtAllSkilslLbl = FindViewById<TextView>(Resource.Id.allskillstext);
+            txtAllSkillsLbl = FindViewById<TextView>(Resource.Id.allskillstext);
             autoComplete = FindViewById<AutoCompleteTextView>(Resource.Id.autoCompleteTextView);
             // The adapter shows each entry by Name, so the suggestion list depends on SkillList
             // being filled by LoadMasterDataCommand.
@@ -99,9 +99,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 }, true);
             };
             autoComplete.Click += (s, e) => { autoComplete.RequestFocus(); };
-            mLinearLayout = FindViewById<LinearLayout>(Resource.Id.linearlayout_top);
+            allSkillsLayout = FindViewById<LinearLayout>(Resource.Id.linearlayout_top);
             // The full skill summary starts collapsed, and ToggleSkills expands or collapses it.
-            mLinearLayout.Visibility = ViewStates.Gone;
+            allSkillsLayout.Visibility = ViewStates.Gone;
             ibtoggle = FindViewById<ImageButton>(Resource.Id.togglebutton);
             ibtoggle.Click += ToggleSkills;
         }
@@ -143,8 +143,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
             // is shown now.
             if (isDataLoaded && _userProfile == null)
             {
-                SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecuteChanged += OnUserProfleExecuteChanged;
-                OnUserProfleExecuteChanged(this, EventArgs.Empty);
+                SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecuteChanged += OnUserProfileExecuteChanged;
+                OnUserProfileExecuteChanged(this, EventArgs.Empty);
             }
             HideSoftKeyBoard();
         }
@@ -236,7 +236,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
             // The profile-load handler is added in OnAccelerateResumeSuccess, so removing it here
             // stops late results from reaching a stopped screen; OnStart adds it again while the
             // profile is not shown.
-            SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecuteChanged -= OnUserProfleExecuteChanged;
+            SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecuteChanged -= OnUserProfileExecuteChanged;
            
         }
 
@@ -277,7 +277,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         private void HideSoftKeyBoard()
         {
             ((InputMethodManager)GetSystemService(Context.InputMethodService)).HideSoftInputFromWindow(
-                autoComplete.WindowToken, 0);
+                autoComplete.WindowToken, HideSoftInputFlags.None);
         }
 
         /// <summary>
@@ -321,10 +321,10 @@ namespace ObmeVo.Accelerate.Droid.Activities
         private bool IsInterestAreaAlreadyExists(JobDomainTech skill)
         {
             var skillExists = false;
-            var newSkillsCount = newSkills.FindIndex(s => s.Name == skill.Name && s.Type == skill.Type);
-            var existingSkilsCount =
+            var newSkillIndex = newSkills.FindIndex(s => s.Name == skill.Name && s.Type == skill.Type);
+            var existingSkillsCount =
                 _userProfile?.UserInterest?.Where(s => s.Name == skill.Name && s.Type == skill.Type).Count() ?? 0;
-            if (newSkillsCount > -1 || existingSkilsCount > 0)
+            if (newSkillIndex > -1 || existingSkillsCount > 0)
             {
                 skillExists = true;
             }
@@ -424,7 +424,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
             if (!isDataLoaded)
             {
                 SkillsandInterestViewModel.LoadMasterDataCommand.Execute(null);
-                SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecuteChanged += OnUserProfleExecuteChanged;
+                SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecuteChanged += OnUserProfileExecuteChanged;
                 SkillsandInterestViewModel.LoadUserProfileResultsCommand.Execute(null);
                 isDataLoaded = true;
             }
@@ -435,7 +435,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         /// This runs each time the command's state changes, but acts only once the load has
         /// finished.
         /// </summary>
-        private void OnUserProfleExecuteChanged(object sender, EventArgs e)
+        private void OnUserProfileExecuteChanged(object sender, EventArgs e)
         {
             if (SkillsandInterestViewModel.LoadUserProfileResultsCommand.CanExecute(null))
             {
@@ -446,7 +446,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 {
                     if (_userProfile.UserSkillSet != null && _userProfile.UserSkillSet.Count > 0)
                     {
-                        txtAllSkilslLbl.Text = GetSkillDetails(_userProfile.UserSkillSet);
+                        txtAllSkillsLbl.Text = GetSkillDetails(_userProfile.UserSkillSet);
                     }
 
                     if (_userProfile.UserInterest != null && _userProfile.UserInterest.Count > 0)
@@ -479,14 +479,14 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
         private void ToggleSkills(object sender, EventArgs e)
         {
-            if (mLinearLayout.Visibility.Equals(ViewStates.Gone))
+            if (allSkillsLayout.Visibility.Equals(ViewStates.Gone))
             {
-                mLinearLayout.Visibility = ViewStates.Visible;
+                allSkillsLayout.Visibility = ViewStates.Visible;
                 ibtoggle.SetImageResource(Resource.Mipmap.ic_collapse);
             }
             else
             {
-                mLinearLayout.Visibility = ViewStates.Gone;
+                allSkillsLayout.Visibility = ViewStates.Gone;
                 ibtoggle.SetImageResource(Resource.Mipmap.ic_expand);
             }
         }

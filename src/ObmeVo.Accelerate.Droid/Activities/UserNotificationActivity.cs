@@ -157,9 +157,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                     }
                     var snackBar = Snackbar.Make(CurrentView, msg, Snackbar.LengthLong);
                     snackBar.View.SetBackgroundColor(Color.LightGreen);
-                    var _view = snackBar.View;
-                    var _textView = _view.FindViewById<TextView>(Resource.Id.snackbar_text);
-                    _textView.SetTextColor(Color.Black);
+                    snackBar.View.FindViewById<TextView>(Resource.Id.snackbar_text).SetTextColor(Color.Black);
                     snackBar.Show();
                     break;
 
@@ -190,17 +188,16 @@ namespace ObmeVo.Accelerate.Droid.Activities
             return DialogResult.Ok;//in android there is no any option for No.so we send onething true by default
         }
 
-        private void LoadUserNotificationData(ObservableCollection<UserNotificationLite> _UserNotificationLite)
+        private void LoadUserNotificationData(ObservableCollection<UserNotificationLite> userNotifications)
         {
             // A null or empty collection clears the adapter, so the list shows nothing instead of
             // stale rows from a previous load.
-            if (_UserNotificationLite!=null && _UserNotificationLite.Count > 0)
+            if (userNotifications!=null && userNotifications.Count > 0)
             {
                 listUserNotification = FindViewById<ListView>(Resource.Id.notification);
                 // The adapter gets a list copy, so later changes to the observable collection do
                 // not reach the screen until this method runs again.
-                var myListAdapter = new UserNotificationAdapter(this, _UserNotificationLite.ToList());
-                listUserNotification.Adapter = myListAdapter;
+                listUserNotification.Adapter = new UserNotificationAdapter(this, userNotifications.ToList());
             }
             else
             {

@@ -145,9 +145,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
             e.Handled = true;
         }
 
-        private string GetSuggestion(SearchView seachView, int position)
+        private string GetSuggestion(SearchView searchView, int position)
         {
-            var cursorWrapper = (Android.Database.CursorWrapper)seachView.SuggestionsAdapter.GetItem(position);
+            var cursorWrapper = (Android.Database.CursorWrapper)searchView.SuggestionsAdapter.GetItem(position);
             // Suggestion rows are read through a CursorWrapper; the text comes from the standard
             // suggest_intent_data column.
             return cursorWrapper.GetString(cursorWrapper.GetColumnIndex("suggest_intent_data"));

@@ -115,9 +115,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             var snackBar = Snackbar.Make(FindViewById(Android.Resource.Id.Content), msg, Snackbar.LengthLong);
             snackBar.View.SetBackgroundColor(Color.LightGreen);
-            var _view = snackBar.View;
-            var _textView = _view.FindViewById<TextView>(Resource.Id.snackbar_text);
-            _textView.SetTextColor(Color.Black);
+            snackBar.View.FindViewById<TextView>(Resource.Id.snackbar_text).SetTextColor(Color.Black);
             snackBar.Show();
         }
 
@@ -173,9 +171,9 @@ namespace ObmeVo.Accelerate.Droid.Activities
         /// <param name="response"></param>
         private void WorkDetailsViewModel_OnApplyForJobComplete(OperationResponse response)
         {
-            // Response code 1 is treated as success. Any other code, or no response, counts as
+            // Only the success code counts as success. Any other code, or no response, counts as
             // failure and re-shows the apply button.
-            if(response != null && response.ResponseCode == 1)
+            if(response != null && response.ResponseCode == (int)OperationStatusCode.Success)
             {
                 WorkDetailsFab.Hide(true);
                 // IsDirty marks that the job was applied, so other screens can refresh.
@@ -198,7 +196,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             
             var inprogress = "inprogress";
-            var objDesc = string.Empty;
+            var skillNames = string.Empty;
             string[] delimiters = { "|" };
             if (jobDetails?.JobDomainTechMapping != null)
             {
@@ -206,13 +204,13 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 {
                     // A three-part "a|b|c" name is cut down to "b|c"; names with other part counts
                     // are kept. The shortened name is written back to the entity.
-                    string[] descriptions = item.Name.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
-                    if (descriptions.Length == 3)
+                    string[] nameParts = item.Name.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
+                    if (nameParts.Length == 3)
                     {
-                        item.Name = $"{descriptions[1]}|{descriptions[2]}";
+                        item.Name = $"{nameParts[1]}|{nameParts[2]}";
                     }
                     // Names are joined with ", ", so ["x|y", "z"] gives "x|y, z".
-                    objDesc += (string.IsNullOrEmpty(objDesc)) ? item.Name.Trim() : ", " + item.Name.Trim();
+                    skillNames += (string.IsNullOrEmpty(skillNames)) ? item.Name.Trim() : ", " + item.Name.Trim();
                 }
 
                 FindViewById<TextView>(Resource.Id.tvid).Text = jobDetails.JobId.ToString();
@@ -222,7 +220,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                 FindViewById<TextView>(Resource.Id.tvowner).Text = jobDetails.Owner.Trim();
                 FindViewById<TextView>(Resource.Id.tvtitle).Text = jobDetails.JobTitle.Trim();
                 FindViewById<TextView>(Resource.Id.tvdescription).Text = jobDetails.JobDescription.Trim();
-                FindViewById<TextView>(Resource.Id.tvskills).Text = objDesc;
+                FindViewById<TextView>(Resource.Id.tvskills).Text = skillNames;
                 FindViewById<TextView>(Resource.Id.tvplannedhours).Text = jobDetails.PlannedHours.ToString();
                 FindViewById<TextView>(Resource.Id.tvjobcategoryname).Text = jobDetails.JobCategoryName.Trim();
                 FindViewById<TextView>(Resource.Id.tvjobinitiativename).Text = string.IsNullOrEmpty(jobDetails.JobInitiativeName) ? "NA" : jobDetails.JobInitiativeName.Trim();

@@ -109,18 +109,18 @@ namespace ObmeVo.Accelerate.Droid.Activities
 		void OnBestFitCanExecuteChanged (object sender, EventArgs e)
 		{
 			if (WorkSearchViewModel.LoadBestFitSearchResultsCommand.CanExecute (null)) {
-				var strrest = this.Resources.GetText (Resource.String.best_fit);
-				var strValue = WorkSearchViewModel.BestFitTotalCount;
-				TabLayout.GetTabAt (0).SetText (string.Format ("{0} ({1})", strrest, strValue));
+				var tabTitle = this.Resources.GetText (Resource.String.best_fit);
+				var totalCount = WorkSearchViewModel.BestFitTotalCount;
+				TabLayout.GetTabAt (0).SetText (string.Format ("{0} ({1})", tabTitle, totalCount));
 			}
 		}
 
 		void OnAllWorksCanExecuteChanged (object sender, EventArgs e)
 		{
 			if (WorkSearchViewModel.LoadAllWorkSearchResultsCommand.CanExecute (null)) { 
-				var strrest = this.Resources.GetText (Resource.String.all_results);
-				var strValue = WorkSearchViewModel.AllWorkTotalCount;
-				TabLayout.GetTabAt (1).SetText (String.Format ("{0} ({1})", strrest, strValue));
+				var tabTitle = this.Resources.GetText (Resource.String.all_results);
+				var totalCount = WorkSearchViewModel.AllWorkTotalCount;
+				TabLayout.GetTabAt (1).SetText (String.Format ("{0} ({1})", tabTitle, totalCount));
 			}
 		}
 
@@ -238,11 +238,10 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
 		// The suggestion text is read from the cursor's suggest_intent_data column, not from the
 		// text shown in the list.
-		string GetSuggestion(SearchView seachView, int position)
+		string GetSuggestion(SearchView searchView, int position)
 		{
-			var jobj = (Android.Database.CursorWrapper)seachView.SuggestionsAdapter.GetItem(position);
-			String suggestion = jobj.GetString(jobj.GetColumnIndex("suggest_intent_data"));
-			return suggestion;
+			var cursorWrapper = (Android.Database.CursorWrapper)searchView.SuggestionsAdapter.GetItem(position);
+			return cursorWrapper.GetString(cursorWrapper.GetColumnIndex("suggest_intent_data"));
 		}
 
 		#endregion
