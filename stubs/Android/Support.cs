@@ -452,6 +452,7 @@ namespace Android.Support.V7.Widget
 
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
+        public const int Vertical = 1;
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { }
         public int FindFirstVisibleItemPosition() => Owner == null || Owner.ChildCount == 0 ? -1 : Owner.First;
     }

@@ -153,10 +153,10 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
         /// </summary>
         protected override FilterResults PerformFiltering(Java.Lang.ICharSequence constraint)
         {
-            FilterResults returnObj = new FilterResults();
+            FilterResults filterResults = new FilterResults();
             if (constraint == null || constraint.Length() == 0)
             {
-                return returnObj;
+                return filterResults;
             }
 
             var userInput = constraint.ToString();
@@ -169,11 +169,11 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
                                   .Select(a => a.ToJavaObject()).ToArray();
             #endregion
 
-            returnObj.Count = results.Length;
-            returnObj.Values = Java.Lang.Object.FromArray(results);
+            filterResults.Count = results.Length;
+            filterResults.Values = Java.Lang.Object.FromArray(results);
             constraint.Dispose();
 
-            return returnObj;
+            return filterResults;
         }
 
         /// <summary>

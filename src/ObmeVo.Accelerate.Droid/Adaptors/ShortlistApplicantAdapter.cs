@@ -46,63 +46,63 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
         {
             // A holder cached on the row lets recycled rows skip the lookups. The check handler is
             // attached once per inflated row.
-            ShortlistViewHolder view = null;
+            ShortlistViewHolder holder = null;
             if (convertView != null)
-                view = convertView.Tag as ShortlistViewHolder;
-            if (view == null)
+                holder = convertView.Tag as ShortlistViewHolder;
+            if (holder == null)
             {
-                view = new ShortlistViewHolder();
+                holder = new ShortlistViewHolder();
 
                 convertView = _activity.LayoutInflater.Inflate(Resource.Layout.ShortlistApplicantItem, null);
-                view.CheckApplicant = convertView.FindViewById<CheckBox>(Resource.Id.check_applicant);
+                holder.CheckApplicant = convertView.FindViewById<CheckBox>(Resource.Id.check_applicant);
 
-                view.CheckApplicant.CheckedChange += OnCheckChanged;
+                holder.CheckApplicant.CheckedChange += OnCheckChanged;
 
                 // Tints the third layer of the rating bar's progress drawable yellow.
-                view.ApplicantRating = convertView.FindViewById<RatingBar>(Resource.Id.rating_applicant);
-                ((LayerDrawable)view.ApplicantRating.ProgressDrawable).GetDrawable(2).SetColorFilter(Color.Yellow, PorterDuff.Mode.SrcAtop);
-                view.ApplicantSkills = convertView.FindViewById<TextView>(Resource.Id.lbl_applicant_skill);
-                view.ApplicantLocation = convertView.FindViewById<TextView>(Resource.Id.lbl_applicant_location);
-                convertView.Tag = view;
+                holder.ApplicantRating = convertView.FindViewById<RatingBar>(Resource.Id.rating_applicant);
+                ((LayerDrawable)holder.ApplicantRating.ProgressDrawable).GetDrawable(2).SetColorFilter(Color.Yellow, PorterDuff.Mode.SrcAtop);
+                holder.ApplicantSkills = convertView.FindViewById<TextView>(Resource.Id.lbl_applicant_skill);
+                holder.ApplicantLocation = convertView.FindViewById<TextView>(Resource.Id.lbl_applicant_location);
+                convertView.Tag = holder;
             }
             var applicant = _applicants[position];
-            view.CheckApplicant.Text = applicant.EmpName;
+            holder.CheckApplicant.Text = applicant.EmpName;
 
             var strSkills = "Skills not defined";
             if (applicant.Skills != null && applicant.Skills.Count > 0)
             {
                 var techArray = applicant.Skills.Select(x => x.Name).ToArray();
-                var pgrArray = new string[techArray.Length];
+                var skillNames = new string[techArray.Length];
                 int count = 0;
 
                 // Only the part after the last '|' is shown. "A|B|C" becomes "C", and a name with
                 // no '|' is shown whole.
                 foreach (var tech in techArray)
                 {
-                    var temp = tech.Split('|');
-                    pgrArray[count++] = temp[temp.Length - 1];
+                    var skillParts = tech.Split('|');
+                    skillNames[count++] = skillParts[skillParts.Length - 1];
                 }
-                strSkills = string.Join(", ", pgrArray);
+                strSkills = string.Join(", ", skillNames);
             }
 
-            view.ApplicantSkills.Text = strSkills;
-            view.ApplicantLocation.Text = applicant.UnitCode + ", " + applicant.Location;
-            // For UserType 1 the checkbox is disabled and its text forced black.
-            if (applicant.UserType == 1)
+            holder.ApplicantSkills.Text = strSkills;
+            holder.ApplicantLocation.Text = applicant.UnitCode + ", " + applicant.Location;
+            // For a performer the checkbox is disabled and its text forced black.
+            if (applicant.UserType == UserType.Performer)
             {
-                view.CheckApplicant.Enabled = false;
-                view.CheckApplicant.SetTextColor(Color.Black);
+                holder.CheckApplicant.Enabled = false;
+                holder.CheckApplicant.SetTextColor(Color.Black);
             }
             else
             {
-                view.CheckApplicant.Enabled = true;
+                holder.CheckApplicant.Enabled = true;
             }
-            view.ApplicantRating.Rating = (float)applicant.AccelerateRating;
+            holder.ApplicantRating.Rating = applicant.AccelerateRating;
             // Must be set before Checked. Assigning Checked raises CheckedChange, and the handler
             // uses this tag to find the applicant, so a recycled row would otherwise write to its
             // previous position.
-            view.CheckApplicant.Tag = position;
-            view.CheckApplicant.Checked = applicant.IsSelected;
+            holder.CheckApplicant.Tag = position;
+            holder.CheckApplicant.Checked = applicant.IsSelected;
             return convertView;
         }
         private void OnCheckChanged(object sender, CompoundButton.CheckedChangeEventArgs e)

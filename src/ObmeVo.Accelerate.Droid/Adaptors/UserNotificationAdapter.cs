@@ -56,9 +56,9 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
 
             //fill in your items
             UserNotificationLite userNotification = _usernotification[position];
-            // Types 3 and 4 show the close icon and can be deleted. Every other type hides the
-            // icon and opens the shortlist when the text is tapped.
-            if (userNotification.NotificationType == 3 || userNotification.NotificationType == 4)
+            // Approved and rejected notices show the close icon and can be deleted. Every other
+            // type hides the icon and opens the shortlist when the text is tapped.
+            if (userNotification.NotificationType == (int)NotificationType.JobAcceptedByPoster || userNotification.NotificationType == (int)NotificationType.JobRejectedByPoster)
             {
                 holder.imgCloseUserNotification.Visibility = ViewStates.Visible;
                 // Removing before adding keeps exactly one handler on a recycled view. Without the
@@ -85,30 +85,30 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
 
                 // With several jobs each pass overwrites the text, so the last job in JobList is
                 // what the row shows.
-                foreach (var jobs in userNotification.JobList)
+                foreach (var job in userNotification.JobList)
                 {
                     StringBuilder builder = new StringBuilder();
-                    var num = 0; //Sets value to 0
+                    var appendedCount = 0;
                     if (userNotification.UserMailIds != null)
                     {
                         foreach (var mailId in userNotification.UserMailIds)
                         {
-                            num++; //adds 1 to value of num
+                            appendedCount++;
                             builder.Append(mailId);
                             // Builds an "a, b & c" list. For three ids: after the first a comma,
                             // after the second " & ", after the last nothing. A single id gets no
                             // separator.
-                            if (num == (userNotification.UserMailIds.Count - 1) && userNotification.UserMailIds.Count > 1)
+                            if (appendedCount == (userNotification.UserMailIds.Count - 1) && userNotification.UserMailIds.Count > 1)
                             {
                                 builder.Append(" & ");
                             }
-                            else if (num < (userNotification.UserMailIds.Count - 1))
+                            else if (appendedCount < (userNotification.UserMailIds.Count - 1))
                             {
                                 builder.Append(", ");
                             }
                         }
                     }
-                    holder.UserNotificationName.SetText(Android.Text.Html.FromHtml(Utilities.DisplayUserNotification(userNotification.NotificationType, jobs.JobTitle, jobs.Owner, Convert.ToString(builder))), TextView.BufferType.Editable);
+                    holder.UserNotificationName.SetText(Android.Text.Html.FromHtml(Utilities.DisplayUserNotification(userNotification.NotificationType, job.JobTitle, job.Owner, Convert.ToString(builder))), TextView.BufferType.Editable);
 
                 }
             }
@@ -117,15 +117,14 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
                 // With no job there is no message; a recycled row must not keep the previous one.
                 holder.UserNotificationName.Text = string.Empty;
             }
-            // Always reset here. Type 3 and 4 rows get a text tag too, but their text has no click
-            // handler in this bind.
+            // Always reset here. Approved and rejected rows get a text tag too, but their text has
+            // no click handler in this bind.
             holder.UserNotificationName.Tag = position;
             return view;
         }
 
         private void OnClickUserNotification(object sender, EventArgs e)
         {
-            var text = ((TextView)sender).Text;
             // Unboxes the position set in GetView. A Tag that is not an int throws here.
             var position = (int)((TextView)sender).Tag;
             UserNotificationLite userNotification = _usernotification[position];

@@ -28,14 +28,14 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
 
         private string _workListType { get; set; }
         private ReadOnlyObservableCollection<Job> _workListSearchResults { get; set; }
-        private TextView NoResutlView;
+        private TextView NoResultView;
         public WorkListRecyclerViewAdaptor(string workListType, ReadOnlyObservableCollection<Job> workListSearchResults, TextView noResultView)
         {
             _workListType = workListType;
             _workListSearchResults = workListSearchResults;
             ((INotifyCollectionChanged)_workListSearchResults).CollectionChanged += OnCollectionChanged;
 
-            NoResutlView = noResultView;
+            NoResultView = noResultView;
         }
 
         public override int ItemCount
@@ -103,15 +103,15 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
             {
                 // Hiding alone would keep the label's space. Setting height and min height to 0
                 // also collapses it while there are results.
-                NoResutlView.Visibility = ViewStates.Invisible;
-                NoResutlView.SetHeight(0);
-                NoResutlView.SetMinHeight(0);
+                NoResultView.Visibility = ViewStates.Invisible;
+                NoResultView.SetHeight(0);
+                NoResultView.SetMinHeight(0);
             }
             else
             {
-                NoResutlView.Visibility = ViewStates.Visible;
+                NoResultView.Visibility = ViewStates.Visible;
                 // Shows the empty-result label with at least 100 pixels of height.
-                NoResutlView.SetMinHeight(100);
+                NoResultView.SetMinHeight(100);
             }
         }
     }

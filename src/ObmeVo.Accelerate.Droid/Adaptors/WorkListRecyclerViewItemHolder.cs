@@ -106,8 +106,8 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
                     {
                         // Shows only the text after the last '|'. For example "Domain|Tech|C#"
                         // becomes "C#", and a name with no '|' stays as it is.
-                        String[] skillTemp = skill.Split('|');
-                        skills[i++] = skillTemp[skillTemp.Length - 1];
+                        String[] skillParts = skill.Split('|');
+                        skills[i++] = skillParts[skillParts.Length - 1];
                     }
                     TextViewWorkSkills.Text = String.Join(", ", skills);
                 }
@@ -168,10 +168,10 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
                     snackbar.Show();
                     return;
                 }
-                AccelerateSelectedItemEventArgs cardClicParam = new AccelerateSelectedItemEventArgs();
-                cardClicParam.JobId = _textViewWorkName.Tag.ToString();
-                cardClicParam.WorkListType = _workListType;
-                OnItemClick(sender, cardClicParam);
+                AccelerateSelectedItemEventArgs cardClickArgs = new AccelerateSelectedItemEventArgs();
+                cardClickArgs.JobId = _textViewWorkName.Tag.ToString();
+                cardClickArgs.WorkListType = _workListType;
+                OnItemClick(sender, cardClickArgs);
             }
         }
 

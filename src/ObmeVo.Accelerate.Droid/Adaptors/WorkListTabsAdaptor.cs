@@ -30,11 +30,11 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
 
         public override Java.Lang.ICharSequence GetPageTitleFormatted(int position)
         {
-            var tabs = _context.Resources.GetText(Resource.String.bestFits);
-            var tabs1 = _context.Resources.GetText(Resource.String.allwork);
+            var bestFitTitle = _context.Resources.GetText(Resource.String.bestFits);
+            var allWorkTitle = _context.Resources.GetText(Resource.String.allwork);
             // Page titles use the same order as GetItem. A position above 1 is out of range and
             // throws.
-            return Android.Runtime.CharSequence.ArrayFromStringArray(new string[] { tabs, tabs1 })[position];
+            return Android.Runtime.CharSequence.ArrayFromStringArray(new string[] { bestFitTitle, allWorkTitle })[position];
         }
     }
 }

@@ -75,7 +75,7 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
         private void OnCheckSelectionChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             CheckBox chkButton = (CheckBox)sender;
-            var position = (int)((CheckBox)sender).Tag;
+            var position = (int)chkButton.Tag;
             var selectionChanged = _filters[position].IsSelected != e.IsChecked;
             if (e.IsChecked)
             {

@@ -129,8 +129,7 @@ namespace ObmeVo.Accelerate.Droid.Controls
 
         protected override LayoutParams GenerateDefaultLayoutParams()
         {
-            // -1 is MatchParent for both width and height.
-            return new CloseableItemLayoutParams(-1, -1);
+            return new CloseableItemLayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent);
         }
 
         protected override bool CheckLayoutParams(LayoutParams p)
@@ -146,8 +145,8 @@ namespace ObmeVo.Accelerate.Droid.Controls
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
             //re-layout according to row
-            var rowCount = new List<List<View>>();
-            var rowHieghtList = new List<int>();
+            var rowList = new List<List<View>>();
+            var rowHeights = new List<int>();
 
             var width = Width - PaddingLeft - PaddingRight;
 
@@ -169,8 +168,8 @@ namespace ObmeVo.Accelerate.Droid.Controls
                 // recorded before it.
                 if (rowWidth + childFullWidth > width)
                 {
-                    rowHieghtList.Add(rowHeight);
-                    rowCount.Add(viewRows);
+                    rowHeights.Add(rowHeight);
+                    rowList.Add(viewRows);
 
                     rowHeight = 0;
                     rowWidth = 0;
@@ -185,16 +184,16 @@ namespace ObmeVo.Accelerate.Droid.Controls
 
             // The open row is always closed here, so with no visible children there is a single
             // empty row.
-            rowHieghtList.Add(rowHeight);
-            rowCount.Add(viewRows);
+            rowHeights.Add(rowHeight);
+            rowList.Add(viewRows);
 
-            var rows = rowCount.Count;
+            var rows = rowList.Count;
             int top = PaddingTop;
 
             for (int i = 0; i < rows; i++)
             {
-                rowHeight = rowHieghtList[i];
-                viewRows = rowCount[i];
+                rowHeight = rowHeights[i];
+                viewRows = rowList[i];
 
                 int viewRowSize = viewRows.Count;
                 int viewLeft = PaddingLeft;
@@ -206,17 +205,17 @@ namespace ObmeVo.Accelerate.Droid.Controls
                     if (child.Visibility == ViewStates.Gone) continue;
 
                     var lp = (CloseableItemLayoutParams)child.LayoutParameters;
-                    var width1 = child.MeasuredWidth;
+                    var childWidth = child.MeasuredWidth;
 
                     // The margins offset the child inside its slot.
                     child.Layout(viewLeft + lp.LeftMargin,
                         top + lp.TopMargin,
-                        viewLeft + width1 + lp.LeftMargin,
+                        viewLeft + childWidth + lp.LeftMargin,
                         top + child.MeasuredHeight + lp.TopMargin);
 
                     // Advances past the whole slot, margins included, so the next child starts
                     // after this one's right margin.
-                    viewLeft += width1 + lp.LeftMargin + lp.RightMargin;
+                    viewLeft += childWidth + lp.LeftMargin + lp.RightMargin;
                 }
 
                 top += rowHeight;

@@ -22,9 +22,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
         {
             // An empty arguments bundle is attached so later code can add arguments without a null
             // check.
-            var frag1 = new Fragment1 { Arguments = new Bundle() };
-
-            return frag1;
+            return new Fragment1 { Arguments = new Bundle() };
         }
         /// <summary>
         /// Overridden method for creating the fragment View

@@ -24,9 +24,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
         {
             // An empty arguments bundle is attached so later code can add arguments without a null
             // check.
-            var frag2 = new Fragment2 { Arguments = new Bundle() };
-
-            return frag2;
+            return new Fragment2 { Arguments = new Bundle() };
         }
         /// <summary>
         /// Overridden method for creating the fragment View

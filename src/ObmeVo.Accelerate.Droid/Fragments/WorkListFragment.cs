@@ -124,7 +124,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
                 if (_fragmentCommand.CanExecute(null))
                 {
                     ProgressBar.Visibility = ViewStates.Gone;
-                    NoResutlView.Visibility = ViewStates.Visible;
+                    NoResultView.Visibility = ViewStates.Visible;
                 }
                 else
                 {
@@ -149,12 +149,12 @@ namespace ObmeVo.Accelerate.Droid.Fragments
             {
                 if (WorkSearchViewModel.BestFitTotalCount > 0)
                 {
-                    NoResutlView.Visibility = ViewStates.Invisible;
+                    NoResultView.Visibility = ViewStates.Invisible;
                 }
                 else
                 {
-                    NoResutlView.Visibility = ViewStates.Visible;
-                    NoResutlView.Text = "No records found. Update your profile with interest areas and skills. Explore All work.";
+                    NoResultView.Visibility = ViewStates.Visible;
+                    NoResultView.Text = "No records found. Update your profile with interest areas and skills. Explore All work.";
                 }
                 return WorkSearchViewModel.BestFitTotalCount;
             }
@@ -162,12 +162,12 @@ namespace ObmeVo.Accelerate.Droid.Fragments
             {
                 if (WorkSearchViewModel.AllWorkTotalCount > 0)
                 {
-                    NoResutlView.Visibility = ViewStates.Invisible;
+                    NoResultView.Visibility = ViewStates.Invisible;
                 }
                 else
                 {
-                    NoResutlView.Visibility = ViewStates.Visible;
-                    NoResutlView.Text = "No records found.";
+                    NoResultView.Visibility = ViewStates.Visible;
+                    NoResultView.Text = "No records found.";
                 }
                 return WorkSearchViewModel.AllWorkTotalCount;
             }
@@ -175,23 +175,23 @@ namespace ObmeVo.Accelerate.Droid.Fragments
             {
                 if (WorkAppliedViewModel.AllWorkTotalCount > 0)
                 {
-                    NoResutlView.Visibility = ViewStates.Invisible;
+                    NoResultView.Visibility = ViewStates.Invisible;
                 }
                 else
                 {
-                    NoResutlView.Visibility = ViewStates.Visible;
-                    NoResutlView.Text = "No records found.";
+                    NoResultView.Visibility = ViewStates.Visible;
+                    NoResultView.Text = "No records found.";
                 }
                 return WorkAppliedViewModel.AllWorkTotalCount;
             }
             if (WorkCreatedByMeViewModel.AllWorkTotalCount > 0)
             {
-                NoResutlView.Visibility = ViewStates.Invisible;
+                NoResultView.Visibility = ViewStates.Invisible;
             }
             else
             {
-                NoResutlView.Visibility = ViewStates.Visible;
-                NoResutlView.Text = "No records found.";
+                NoResultView.Visibility = ViewStates.Visible;
+                NoResultView.Text = "No records found.";
             }
             return WorkCreatedByMeViewModel.AllWorkTotalCount;
         }
@@ -199,12 +199,12 @@ namespace ObmeVo.Accelerate.Droid.Fragments
         /// <summary>
         /// Assigned in LoadFragmentData; null before the first load.
         /// </summary>
-        private TextView NoResutlView;
+        private TextView NoResultView;
         public void LoadFragmentData()
         {
             var load = false;
             var recyclerView = View.FindViewById<RecyclerView>(Resource.Id.work_list_recycler_view);
-            NoResutlView = View.FindViewById<TextView>(Resource.Id.txtNoResults);
+            NoResultView = View.FindViewById<TextView>(Resource.Id.txtNoResults);
 
             SearchCriteriaRequest searchCriteria = null;
 
@@ -219,7 +219,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
                 {
                     load = true;
                     WorkSearchViewModel.ResetBestFitResults();
-                    NoResutlView.Visibility = ViewStates.Invisible;
+                    NoResultView.Visibility = ViewStates.Invisible;
                     searchCriteria = WorkSearchViewModel.BestFitSearchCriteria;
                     // Restarts paging from the first record.
                     searchCriteria.CurrentRecordIndex = 0;
@@ -227,7 +227,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
                     _worklistSearchResults = WorkSearchViewModel.BestFitSearchResults;
                     // This text replaces the one set by GetTotalAvailableCount when loading
                     // starts.
-                    NoResutlView.Text = "No records found. Update your profile with interest areas and skills. Explore All work tab for more options.";
+                    NoResultView.Text = "No records found. Update your profile with interest areas and skills. Explore All work tab for more options.";
                 }
             }
             else if (_fragmentType == "AllWorks")
@@ -240,7 +240,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
                 {
                     load = true;
                     WorkSearchViewModel.ResetAllWorksResults();
-                    NoResutlView.Visibility = ViewStates.Invisible;
+                    NoResultView.Visibility = ViewStates.Invisible;
                     searchCriteria = WorkSearchViewModel.AllWorksSearchCriteria;
                     searchCriteria.CurrentRecordIndex = 0;
                     _fragmentCommand.Execute(WorkSearchViewModel.AllWorksSearchCriteria);
@@ -257,7 +257,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
                 {
                     load = true;
                     WorkAppliedViewModel.ResetResults();
-                    NoResutlView.Visibility = ViewStates.Invisible;
+                    NoResultView.Visibility = ViewStates.Invisible;
                     searchCriteria = WorkAppliedViewModel.AllWorksSearchCriteria;
                     searchCriteria.CurrentRecordIndex = 0;
                     _fragmentCommand.Execute(WorkAppliedViewModel.AllWorksSearchCriteria);
@@ -274,7 +274,7 @@ namespace ObmeVo.Accelerate.Droid.Fragments
                 {
                     load = true;
                     WorkCreatedByMeViewModel.ResetResults();
-                    NoResutlView.Visibility = ViewStates.Invisible;
+                    NoResultView.Visibility = ViewStates.Invisible;
                     searchCriteria = WorkCreatedByMeViewModel.AllWorksSearchCriteria;
                     searchCriteria.CurrentRecordIndex = 0;
                     _fragmentCommand.Execute(WorkCreatedByMeViewModel.AllWorksSearchCriteria);
@@ -287,9 +287,9 @@ namespace ObmeVo.Accelerate.Droid.Fragments
             if (load)
             {
                 // 1 is vertical orientation, not reversed.
-                var layoutManager = new LinearLayoutManager(Context, 1, false);
+                var layoutManager = new LinearLayoutManager(Context, LinearLayoutManager.Vertical, false);
                 recyclerView.SetLayoutManager(layoutManager);
-                var adaptor = new WorkListRecyclerViewAdaptor(FragmentType, _worklistSearchResults, NoResutlView);
+                var adaptor = new WorkListRecyclerViewAdaptor(FragmentType, _worklistSearchResults, NoResultView);
                 // The adapter is new, so removing first only guards against adding the handler
                 // twice.
                 adaptor.OnItemClick -= OnRecyclerItemClick;

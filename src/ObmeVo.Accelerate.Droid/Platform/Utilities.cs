@@ -66,28 +66,27 @@ namespace ObmeVo.Accelerate.Droid.Platform
         /// <param name="context">Current Application Context</param>
         public static void RegisterHockeyAppWithActivity(Activity activity, Context context)
         {
-            var listner = new AccelerateCrashManagerListner();
-            // Sends any pending crash reports through the same listener.
-            CrashManager.Execute(context, listner);
+            // Sends any pending crash reports through the crash manager listener.
+            CrashManager.Execute(context, new AccelerateCrashManagerListner());
             UpdateManager.Register(activity, HockeyAppId);
         }
         /// <summary>
         /// Method to display network connectivity dialog when connection is lost
         /// </summary>
-        /// <param name="view">Input view</param>
+        /// <param name="activity">Current Activity</param>
         /// <returns></returns>
-        public static async Task<DialogResult> DisplayNetworkConnectivityDialog(Activity view)
+        public static async Task<DialogResult> DisplayNetworkConnectivityDialog(Activity activity)
         {
             var retResult = DialogResult.NO;
             // A second caller while a dialog is showing gets NO at once instead of another dialog.
             if (!_isDisplayNetworkDialog)
             {
                 var dialogService = SimpleIoc.Default.GetInstance<IDialogService<View>>();
-                var view1 = view.FindViewById<View>(Android.Resource.Id.Content);
+                var contentView = activity.FindViewById<View>(Android.Resource.Id.Content);
                 _isDisplayNetworkDialog = true;
                 // Retry closes the dialog only when the device reports a connection, so the result
                 // is OK only once connected.
-                retResult = await dialogService.ShowModalMessage(view1, Resource.String.connection_error_title, Resource.String.connection_error_message, Resource.String.connection_error_retry, () =>
+                retResult = await dialogService.ShowModalMessage(contentView, Resource.String.connection_error_title, Resource.String.connection_error_message, Resource.String.connection_error_retry, () =>
                 {
                     return CrossConnectivity.Current.IsConnected;
                 });

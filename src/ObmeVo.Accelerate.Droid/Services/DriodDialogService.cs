@@ -68,10 +68,9 @@ namespace ObmeVo.Accelerate.Droid.Services
             msgTv.SetTextSize(ComplexUnitType.Sp, 18);
             msgTv.SetPadding(16, 0, 16, 0);
             msgTv.Gravity = GravityFlags.FillHorizontal;
-            Button btn = dialog.GetButton((int)DialogButtonType.Positive);
-            Color colorToExclude = view.Context.Resources.GetColor(Resource.Color.primary_dark);
-            ((TextView)btn).SetTextColor(Color.Orange);
-            ((TextView)dialog.GetButton((int)DialogButtonType.Negative)).SetTextColor(colorToExclude);
+            Color negativeButtonColor = view.Context.Resources.GetColor(Resource.Color.primary_dark);
+            dialog.GetButton((int)DialogButtonType.Positive).SetTextColor(Color.Orange);
+            dialog.GetButton((int)DialogButtonType.Negative).SetTextColor(negativeButtonColor);
             // Hides the keyboard so it does not cover the dialog buttons.
             HideKeyPad(view);
 
@@ -108,14 +107,12 @@ namespace ObmeVo.Accelerate.Droid.Services
             var title = mContext.GetString(titleId);
             var message = mContext.GetString(messageId);
             var buttonConfimText = mContext.GetString(buttonConfirmTextId);
-            AlertDialog.Builder b = new AlertDialog.Builder(mContext)
+            AlertDialog dialog = new AlertDialog.Builder(mContext)
                 .SetTitle(Html.FromHtml(title))
                 .SetMessage(Html.FromHtml(message))
                 .SetCancelable(false)
                 .SetPositiveButton(buttonConfimText, (EventHandler<DialogClickEventArgs>)null)
-                ;
-
-            AlertDialog dialog = b.Show();
+                .Show();
             // The callback decides whether the dialog may close; returning false keeps it open and
             // the task pending.
             dialog.GetButton((int)DialogButtonType.Positive).Click += (sender, args) =>
@@ -134,8 +131,8 @@ namespace ObmeVo.Accelerate.Droid.Services
             var msgTv = (TextView)dialog.FindViewById(Android.Resource.Id.Message);
             msgTv.SetTextSize(ComplexUnitType.Sp, 18);
             msgTv.Gravity = GravityFlags.FillHorizontal;
-            ((TextView)dialog.GetButton((int)DialogButtonType.Positive)).SetTextColor(Color.Orange);
-            ((TextView)dialog.GetButton((int)DialogButtonType.Negative)).SetTextColor(Color.Orange);
+            dialog.GetButton((int)DialogButtonType.Positive).SetTextColor(Color.Orange);
+            dialog.GetButton((int)DialogButtonType.Negative).SetTextColor(Color.Orange);
             HideKeyPad(view);
 
             // Completes only with OK, since the dialog has no other way to close.
