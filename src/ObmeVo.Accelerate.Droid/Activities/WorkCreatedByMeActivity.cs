@@ -156,10 +156,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
         void OnQueryTextSubmit(object sender, SearchView.QueryTextSubmitEventArgs e)
         {
-            var query = e.Query;
-
             // The query is stored in shared criteria that the fragment reads on reload.
-            this.WorkCreatedByMeViewModel.CommonCriteria.SearchText = query;
+            this.WorkCreatedByMeViewModel.CommonCriteria.SearchText = e.Query;
             ((WorkListFragment)this.SupportFragmentManager.Fragments[0]).LoadFragmentData();
             e.Handled = true;
 

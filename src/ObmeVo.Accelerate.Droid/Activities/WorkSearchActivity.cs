@@ -206,9 +206,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
 		void OnQueryTextSubmit (object sender, SearchView.QueryTextSubmitEventArgs e)
 		{
-			var query = e.Query;
-
-			WorkSearchViewModel.CommonCriteria.SearchText = query;
+			WorkSearchViewModel.CommonCriteria.SearchText = e.Query;
 			// The new text goes into the shared criteria first so that every tab reloads with it.
 			PerformSearchOnAllFragments ();
 

@@ -59,9 +59,7 @@ namespace ObmeVo.Accelerate.Droid.Adaptors
             // Positions past the matches return null instead of throwing.
             if (position >= Count) return null;
 
-            var item = matchedList?[position];
-
-            return item?.ToJavaObject();
+            return matchedList?[position]?.ToJavaObject();
         }
 
         public override T this[int position] => position < Count ? matchedList[position] : null;

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace ObmeVo.Accelerate.Tests.App
 {
-    /// <summary>The rules jobs 10 and 12 rest on: the kept profile, the skill chips' rows, the feedback request.</summary>
+    /// <summary>The rules skills and interests and have your say rest on: the kept profile, the skill chips' rows, the feedback request.</summary>
     public class ProfileRulesTests
     {
         /// <summary>A profile service that answers with the codes the test sets and keeps what it is sent.</summary>

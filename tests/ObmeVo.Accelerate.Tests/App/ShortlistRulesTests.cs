@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ObmeVo.Accelerate.Tests.App
 {
-    /// <summary>The rules jobs 8 and 11 rest on: the shortlist request, the notification texts.</summary>
+    /// <summary>The rules the shortlist and the notifications rest on: the shortlist request, the notification texts.</summary>
     public class ShortlistRulesTests
     {
         /// <summary>Keeps the shortlist requests it is sent; nothing else is called.</summary>
@@ -73,7 +73,7 @@ namespace ObmeVo.Accelerate.Tests.App
         [Fact]
         public void NotificationTextFollowsItsType()
         {
-            // Job 11's test shows the other two types.
+            // NotificationScreenTests shows the other two types.
             Assert.Equal("<b>Work</b> : <br/>Your Application has been rejected by the Asha Rao",
                 Utilities.DisplayUserNotification(4, "Work", "Asha Rao", "a@x"));
             Assert.Equal("<b>Work</b> : <br/>", Utilities.DisplayUserNotification(1, "Work", "Asha Rao", "a@x"));

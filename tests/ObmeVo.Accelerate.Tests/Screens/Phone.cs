@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
-namespace ObmeVo.Accelerate.Tests.Jobs
+namespace ObmeVo.Accelerate.Tests.Screens
 {
     /// <summary>
     /// Runs the start (stubs/AndroidHost) as a process of its own, on a fresh data folder, with a

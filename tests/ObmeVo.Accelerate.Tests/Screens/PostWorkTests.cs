@@ -10,9 +10,9 @@ using ObmeVo.Accelerate.Core.ViewModel;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-namespace ObmeVo.Accelerate.Tests.Jobs
+namespace ObmeVo.Accelerate.Tests.Screens
 {
-    /// <summary>Job 6 through the start: post work; and the rules it rests on.</summary>
+    /// <summary>Post work through the start; and the rules it rests on.</summary>
     public class PostWorkTests
     {
         // The form and PostJobViewModel both ways: typed values reach the posted work, Reset clears the views.

@@ -1,9 +1,9 @@
 using Xunit;
 
-namespace ObmeVo.Accelerate.Tests.Jobs
+namespace ObmeVo.Accelerate.Tests.Screens
 {
-    /// <summary>Jobs 10 and 12 through the start: skills and interests, have your say.</summary>
-    public class ProfileJobsTests
+    /// <summary>Through the start: skills and interests, have your say.</summary>
+    public class ProfileScreenTests
     {
         [Fact]
         public void InterestAreasAreAddedSavedDeletedAndReset()

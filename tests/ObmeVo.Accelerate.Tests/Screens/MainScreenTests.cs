@@ -3,10 +3,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-namespace ObmeVo.Accelerate.Tests.Jobs
+namespace ObmeVo.Accelerate.Tests.Screens
 {
-    /// <summary>Jobs 2, 13, 14 and 15 through the start: Main, the information screens, offline, crash reports.</summary>
-    public class MainJobsTests
+    /// <summary>Through the start: Main, the information screens, offline, crash reports.</summary>
+    public class MainScreenTests
     {
         [Fact]
         public void MainGreetsFillsTheDrawerAndReachesEveryScreen()

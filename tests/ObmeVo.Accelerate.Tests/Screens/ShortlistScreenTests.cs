@@ -1,10 +1,10 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-namespace ObmeVo.Accelerate.Tests.Jobs
+namespace ObmeVo.Accelerate.Tests.Screens
 {
-    /// <summary>Jobs 7, 8 and 11 through the start: work created by me, shortlist, notifications.</summary>
-    public class ShortlistJobsTests
+    /// <summary>Through the start: work created by me, shortlist, notifications.</summary>
+    public class ShortlistScreenTests
     {
         [Fact]
         public void WorkCreatedByMeSearchesFiltersAndOpensShortlists()
@@ -71,12 +71,12 @@ namespace ObmeVo.Accelerate.Tests.Jobs
         }
     }
 
-    /// <summary>Job 11 needs two users on one service, so it runs on the test's own service.</summary>
-    public class NotificationJobTests : IClassFixture<ApiFixture>
+    /// <summary>Notifications need two users on one service, so this runs on the test's own service.</summary>
+    public class NotificationScreenTests : IClassFixture<ApiFixture>
     {
         private readonly string api;
 
-        public NotificationJobTests(ApiFixture service) => api = service.Url;
+        public NotificationScreenTests(ApiFixture service) => api = service.Url;
 
         [Fact]
         public void ApplicationReachesTheOwnerAndTheDecisionTheApplicant()

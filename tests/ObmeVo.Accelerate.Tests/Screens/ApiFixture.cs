@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace ObmeVo.Accelerate.Tests.Jobs
+namespace ObmeVo.Accelerate.Tests.Screens
 {
     /// <summary>
     /// Starts the built AccelerateApi stand-in (fresh seed data) as the start does, so that several

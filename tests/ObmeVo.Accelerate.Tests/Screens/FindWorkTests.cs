@@ -1,9 +1,9 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-namespace ObmeVo.Accelerate.Tests.Jobs
+namespace ObmeVo.Accelerate.Tests.Screens
 {
-    // Jobs 3, 4, 5 and 9 through the start.
+    // Through the start: find work, filters, work details and apply, work applied.
     public class FindWorkTests
     {
         // What the screen showed after the command.

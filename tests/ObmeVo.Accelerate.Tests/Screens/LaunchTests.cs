@@ -1,6 +1,6 @@
 using Xunit;
 
-namespace ObmeVo.Accelerate.Tests.Jobs
+namespace ObmeVo.Accelerate.Tests.Screens
 {
     public class LaunchTests
     {
