@@ -266,7 +266,7 @@ namespace ObmeVo.Accelerate.Core.Helpers
         /// <value>
         /// The job initiatives.
         /// </value>
-        public static string JobIniatives
+        public static string JobInitiatives
         {
             get
             {

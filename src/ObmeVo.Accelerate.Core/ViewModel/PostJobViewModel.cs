@@ -254,12 +254,12 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 if (WorkCategoryList?.Count > 1) return;
                 var skillCache = Settings.JobSkills;
                 // Get data from cache first
-                if (!string.IsNullOrWhiteSpace(Settings.WorkCategory) && !string.IsNullOrWhiteSpace(Settings.JobIniatives) && skillCache?.Count > 1)
+                if (!string.IsNullOrWhiteSpace(Settings.WorkCategory) && !string.IsNullOrWhiteSpace(Settings.JobInitiatives) && skillCache?.Count > 1)
                 {
                     // Cached lists are sorted again here, case-insensitively, in the same order as
                     // the service path uses.
                     _workCategoryList.AddRange(Settings.WorkCategory.FromJson<ObservableCollection<JobCategory>>().OrderBy(a => a.JobCategoryName, StringComparer.OrdinalIgnoreCase));
-                    _initiativeList.AddRange(Settings.JobIniatives.FromJson<ObservableCollection<JobInitiative>>().OrderBy(a => a.JobInitiativeName, StringComparer.OrdinalIgnoreCase));
+                    _initiativeList.AddRange(Settings.JobInitiatives.FromJson<ObservableCollection<JobInitiative>>().OrderBy(a => a.JobInitiativeName, StringComparer.OrdinalIgnoreCase));
                     // Skills keep the order they were stored in and are never sorted.
                     _skillList.AddRange(skillCache);
                     return;
@@ -272,7 +272,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
 
                 // cache them
                 Settings.WorkCategory = _workCategoryList.ToJson();
-                Settings.JobIniatives = _initiativeList.ToJson();
+                Settings.JobInitiatives = _initiativeList.ToJson();
                 // Skills are stored as a collection, while the other two are stored as JSON
                 // strings. The cache is written only after all three lists are filled.
                 Settings.JobSkills = _skillList;

@@ -17,7 +17,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
     public class SkillsandInterestViewModel : ValidatableViewModel
     {
             private readonly IJobService jobservice;
-            public bool isSaveSucces;
+            public bool isSaveSuccess;
             private readonly IUserService userService;
             private bool _loadingUserProfileResults;
             private UserProfile _userSkillandInterestProfile = new UserProfile();
@@ -170,7 +170,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                     : "Interest area(s) save failed.";
                 if (result.ResponseCode == (int)ServiceResponseStatus.Success)
                 {
-                    isSaveSucces = true;
+                    isSaveSuccess = true;
                     // On success the saved items are appended to the stored profile; the same item
                     // saved twice is added twice.
                     foreach (JobDomainTech userInterestArea in InterestList)

@@ -19,7 +19,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
 		/// Routes to the unauthorized screen; callers pick this instead of Navigate, which goes to
 		/// the main screen.
 		/// </summary>
-		public void NavigateToUnAthorize()
+		public void NavigateToUnAuthorize()
 		{
 			this._navigationService.NavigateTo("UnAuthorizedUserActivity");
 		}

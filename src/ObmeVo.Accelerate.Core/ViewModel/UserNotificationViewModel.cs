@@ -104,7 +104,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
                 IsLoadingUserNotificationResults = true;
                 // Replaces the whole collection instead of filling the existing one; the setter
                 // raises no change notification.
-                UserNotifocationLite = await _jobService.GetUserNotification();
+                UserNotificationLite = await _jobService.GetUserNotification();
             }
             finally
             {
@@ -114,7 +114,7 @@ namespace ObmeVo.Accelerate.Core.ViewModel
 
 
         private ObservableCollection<UserNotificationLite> _notifications;
-        public ObservableCollection<UserNotificationLite> UserNotifocationLite
+        public ObservableCollection<UserNotificationLite> UserNotificationLite
         {
             get { return _notifications; }
             set { _notifications = value; }
@@ -168,15 +168,15 @@ namespace ObmeVo.Accelerate.Core.ViewModel
         private RelayCommand<UserNotificationLite> deleteUserNotification;
 
         public RelayCommand<UserNotificationLite> DeleteUserNotification =>
-            deleteUserNotification ?? (deleteUserNotification = new RelayCommand<UserNotificationLite>(async (usernotifcationlite) => { await DeleteUserNotificationCommand(usernotifcationlite); },
-                (usernotifcationlite) => !(DeleteUserNotificationInProgress)));
+            deleteUserNotification ?? (deleteUserNotification = new RelayCommand<UserNotificationLite>(async (userNotification) => { await DeleteUserNotificationCommand(userNotification); },
+                (userNotification) => !(DeleteUserNotificationInProgress)));
 
 
         /// <summary>
         /// The private field is set directly rather than the property, so the command's can-execute
         /// state is not refreshed during the delete.
         /// </summary>
-        private async Task DeleteUserNotificationCommand(UserNotificationLite usernotifcationlite)
+        private async Task DeleteUserNotificationCommand(UserNotificationLite userNotification)
         {
             NotifyView("Deleting. Please wait...", "", DialogMode.Indeterminate);
             // Set after the progress dialog is shown; the finally block reads it to decide whether
@@ -186,13 +186,13 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             {
                 try
                 {
-                    OperationResponse response = await _jobService.DeleteNotification(usernotifcationlite);
+                    OperationResponse response = await _jobService.DeleteNotification(userNotification);
                     NotifyView("", "", DialogMode.Close);
                     Message = (response.ResponseCode == Constants.ResponseStatus.Success) ? "User notification deleted successfully." : "User notification delete failed.";
                     // A response code of 1 is the only value treated as success; any other code
                     // keeps the item and reports failure.
                     if (response.ResponseCode == Constants.ResponseStatus.Success)
-                        UserNotifocationLite.Remove(usernotifcationlite);
+                        UserNotificationLite.Remove(userNotification);
                     NotifyView(Message, "", DialogMode.Normal);
                     // Cleared on the normal path so the finally block does not send a second close
                     // after the result message.
@@ -215,9 +215,9 @@ namespace ObmeVo.Accelerate.Core.ViewModel
             }
         }
 
-        public delegate Task<DialogResult> UserNotifcationViewModelChanged(string message, string title, DialogMode mode);
+        public delegate Task<DialogResult> UserNotificationViewModelChanged(string message, string title, DialogMode mode);
 
-        public event UserNotifcationViewModelChanged OnUserNotificationViewModelChanged;
+        public event UserNotificationViewModelChanged OnUserNotificationViewModelChanged;
 
         private Task<DialogResult> NotifyView(string msg, string title, DialogMode mode = DialogMode.Normal)
         {

@@ -362,7 +362,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             if (UserNotificationViewModel.LoadUserNotificationResultsCommand.CanExecute(null))
             {
-                _userNotificationLite = UserNotificationViewModel.UserNotifocationLite;
+                _userNotificationLite = UserNotificationViewModel.UserNotificationLite;
 
                 if (_userNotificationLite != null)
                 {

@@ -175,10 +175,10 @@ namespace ObmeVo.Accelerate.Droid.Activities
             // are dropped. Otherwise they are drawn again so unsaved input survives the refresh.
             if (newSkills != null && newSkills.Count > 0)
             {
-                if (SkillsandInterestViewModel.isSaveSucces)
+                if (SkillsandInterestViewModel.isSaveSuccess)
                 {
                     // The flag is cleared here so the next refresh is not treated as a save.
-                    SkillsandInterestViewModel.isSaveSucces = false;
+                    SkillsandInterestViewModel.isSaveSuccess = false;
 
                     for (var i = newSkills.Count - 1; i > -1; i--)
                     {
@@ -255,7 +255,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         {
             // The flag is reset before saving so that only this save can mark the pending
             // additions as stored.
-            SkillsandInterestViewModel.isSaveSucces = false;
+            SkillsandInterestViewModel.isSaveSuccess = false;
             ProgressDialog progressDialog = new ProgressDialog(this);
             progressDialog.SetMessage(GetString(Resource.String.saveprofilemessage));
             progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);

@@ -41,7 +41,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
         if (SplashViewModel.UserProfile.Access)
           SplashViewModel.Navigate();
         else
-          SplashViewModel.NavigateToUnAthorize();
+          SplashViewModel.NavigateToUnAuthorize();
         this.Finish();
       }
     }

@@ -83,8 +83,8 @@ namespace ObmeVo.Accelerate.Droid.Activities
 
             // The navigation parameter is cast directly, so the caller must pass an
             // ObservableCollection of UserNotificationLite or null; any other type throws here.
-            UserNotificationViewModel.UserNotifocationLite = (ObservableCollection<UserNotificationLite>)param;
-            LoadUserNotificationData(UserNotificationViewModel.UserNotifocationLite);
+            UserNotificationViewModel.UserNotificationLite = (ObservableCollection<UserNotificationLite>)param;
+            LoadUserNotificationData(UserNotificationViewModel.UserNotificationLite);
         }
 
         protected override void OnAccelerateResumeSuccess()
@@ -117,7 +117,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
             // state, where CanExecute is true, holds fresh results.
             if (UserNotificationViewModel.LoadUserNotificationResultsCommand.CanExecute(null))
             {
-                _userNotificationLite = UserNotificationViewModel.UserNotifocationLite;
+                _userNotificationLite = UserNotificationViewModel.UserNotificationLite;
                 LoadUserNotificationData(_userNotificationLite);
             }
 
@@ -153,7 +153,7 @@ namespace ObmeVo.Accelerate.Droid.Activities
                     // wording changes, the list is no longer refreshed after a delete.
                     if (msg == "User notification deleted successfully.")
                     {
-                        LoadUserNotificationData(UserNotificationViewModel.UserNotifocationLite);
+                        LoadUserNotificationData(UserNotificationViewModel.UserNotificationLite);
                     }
                     var snackBar = Snackbar.Make(CurrentView, msg, Snackbar.LengthLong);
                     snackBar.View.SetBackgroundColor(Color.LightGreen);

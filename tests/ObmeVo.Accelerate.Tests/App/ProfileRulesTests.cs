@@ -83,7 +83,7 @@ namespace ObmeVo.Accelerate.Tests.App
             model.SaveInterestCommand.Execute(null);
             Assert.Equal(new[] { python }, Assert.IsType<List<JobDomainTech>>(Assert.Single(service.Sent)));
             Assert.Equal("Interest area(s) saved successfully.", messages.Last());
-            Assert.True(model.isSaveSucces);
+            Assert.True(model.isSaveSuccess);
             Assert.Equal(new[] { react, python }, model.UserSkillandInterestProfile.UserInterest);
             Assert.Equal(new[] { react, python }, model.JobSkillList);
 
